@@ -32,7 +32,7 @@ namespace AstrologicalChartsPro
 			ActionBar.NavigationMode = ActionBarNavigationMode.Tabs;
 
 			// Set up tabs.
-			this.SetContentView (Resource.Layout.tabs);
+			this.SetContentView (Resource.Layout.Tabs);
 			// The checkbox sits in the action bar and is only shown on the domicile and detriment
 			// tabs.
 			var pred = (bool)SettingsDataContext.Sdc ["PredToBirthday"];
