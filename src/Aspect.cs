@@ -1588,7 +1588,7 @@ namespace AstrologicalChartsPro
 
 			// The symbol is drawn at the midpoint at half the icon size. The scaled copy is
 			// disposed each time, while the cached source bitmap is kept.
-			if (ResourceId > 0 && Type != AspectType.EmptyAspect && Type != AspectType.Asp180)
+			if (ResourceId > 0 && Type != AspectType.Asp180)
 			{
 				int AsHalf = StaticAstroData.Size/2;
 				float AsPer = AsHalf/2f;

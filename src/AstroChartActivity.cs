@@ -1892,7 +1892,7 @@ namespace AstrologicalChartsPro
             bool ArcMode = StaticAstroData.ChartTypes >= 3 && StaticAstroData.ChartTypes <= 5;
             foreach (SkyInstanceNameValue2 snv in listFull)
             {
-                if (snv.Instance.SettingValue1 != PlanetSettingComplex.SettingValues.NotUse)
+                if (snv.Instance.SettingValue1 != UsingType.NoUse)
                 {
                     snv.Value = snv.Instance.PropertyFuncDegree(StaticAstroData.Eph2);
                     if (!(snv.Instance is LotInstance) && snv.Instance.IsFullUse1)

@@ -501,14 +501,14 @@ namespace AstrologicalChartsPro
         /// </summary>
         public List<CicleDate> GetCicles()
         {
-            EphemeridesMidle eph = GetEphemeridesMidle(StaticAstroData.PeopleBirthday, StaticAstroData.PeopleGmt);
+            EphemeridesMidle ephBirth = GetEphemeridesMidle(StaticAstroData.PeopleBirthday, StaticAstroData.PeopleGmt);
             DateTime dtNow = StaticAstroData.CurrentDateTime;
             DateTime dtBirth = StaticAstroData.PeopleBirthday;
             var res = new List<CicleDate>();
             // In heliocentric mode the Sun row of the geocentric table is used whatever planet was
             // chosen.
             Planet pl = IsHelioCentr ? Planet.Sun : (Planet)StaticAstroData.ReturnPlanet;
-            float planetStartAngle = SkyInstance.ListSkyInst.FirstOrDefault(s => s.PlanetEnum == pl).PropertyFuncDegree(eph);
+            float planetStartAngle = SkyInstance.ListSkyInst.FirstOrDefault(s => s.PlanetEnum == pl).PropertyFuncDegree(ephBirth);
             int TimeZoneId = Convert.ToInt32(SettingsDataContext.Sdc["TimeZone"]);
             string col = string.Empty;
             if (ZodTypes > 0)
@@ -769,8 +769,8 @@ namespace AstrologicalChartsPro
         {
             var res = new List<CicleDate>();
             int TimeZoneId = Convert.ToInt32(SettingsDataContext.Sdc["TimeZone"]);
-            EphemeridesMidle eph = GetEphemeridesMidle(StaticAstroData.PeopleBirthday, StaticAstroData.PeopleGmt);
-            float orb = eph.Sun - eph.Moon;
+            EphemeridesMidle ephBirth = GetEphemeridesMidle(StaticAstroData.PeopleBirthday, StaticAstroData.PeopleGmt);
+            float orb = ephBirth.Sun - ephBirth.Moon;
             // The same elongation can appear as orb or as orb ∓ 360 depending on how the daily
             // differences wrap. Both forms are tested so no crossing is missed. Example: orb 30 →
             // orbNext -330.
@@ -2822,7 +2822,7 @@ namespace AstrologicalChartsPro
             var homeBaseP = StaticAstroData.IsNatalCountable ? new HomesBase(dt1, StaticAstroData.PeopleLat, StaticAstroData.PeopleLng) : new HomesBase(dt1, StaticAstroData.CurrentLat, StaticAstroData.CurrentLng);
             // Ascendant at the first row, starting the hour-by-hour rise search.
             double g = homeBaseP.GetAscOnly(monZero.TimeSid, monZero.DateId);
-            var moonP = monZero.Moon;
+            double moonP = monZero.Moon;
             int c = 0;
             int m = 1;
             DateTime dtPrev = DateTime.MinValue;

@@ -1,6 +1,5 @@
 using System.Linq;
 using Android.App;
-using AstroLib;
 
 namespace AstrologicalChartsPro
 {

@@ -511,7 +511,7 @@ namespace AstrologicalChartsPro
 			selectedIndex = index;
 			StarAspectInfo saif = SelectedObject;
 			// Null or non-conjunction selections open nothing.
-			if (saif != null && saif.AspectInst.Type == Aspect.TypeInstance.Conjunct)
+			if (saif != null && saif.AspectInst.Type == AspectType.Asp0)
 			{
 				InterpretationsActivity.ListIdTitle = saif.GetIdsList();
 				act.StartActivity(typeof(InterpretationsActivity));

@@ -34,9 +34,9 @@ namespace AstrologicalChartsPro {
                 queryCity = "SELECT IdCity, CountryId, NameEng as Name, Lat, Lng, TimeZoneId FROM Cities";
                 queryCountry = "SELECT IdCountry, NameEng as Name FROM Countries";
             }
-            geoCon = new SQLiteConnection(Path.Combine(dbPath, "GeoData"), true, null);
-            tzCon = new SQLiteConnection(Path.Combine(dbPath, "TzData"), false, null);
-            natalCon = new SQLiteConnection(Path.Combine(dbPath, "NatalData"), true, null);
+            geoCon = new SQLiteConnection(Path.Combine(dbPath, "GeoData"), true);
+            tzCon = new SQLiteConnection(Path.Combine(dbPath, "TzData"), false);
+            natalCon = new SQLiteConnection(Path.Combine(dbPath, "NatalData"), true);
             // This creates the Cities table in NatalData on first run, so the query in GetCities
             // returns an empty list instead of failing.
             natalCon.CreateTable<Cities>(CreateFlags.None);
@@ -186,7 +186,7 @@ namespace AstrologicalChartsPro {
         /// the file. The removal relies on the old towns list still holding the same instances.
         /// </summary>
         public void InitNatal() {
-            natalCon = new SQLiteConnection(Path.Combine(dbPath, "NatalData"), true, null);
+            natalCon = new SQLiteConnection(Path.Combine(dbPath, "NatalData"), true);
             if (towns.Any()) {
                 foreach (var item in towns) {
                     cities.Remove(item);

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Android.App;
-using AstroLib;
 
 namespace AstrologicalChartsPro
 {
@@ -114,7 +113,7 @@ namespace AstrologicalChartsPro
 				if (planet == null) return false;
 				// True only for aspect types ordered before Parallel, with planets ordered before
 				// Chiron in the enum.
-				if (aspect.Type < AspectEnum.Parallel && planet.PlanetEnum < Planet.Chiron)
+				if (aspect.Type < AspectEnum.Parallel && planet.PlanetEnum < Planet.Hiron)
 					return true;
 				return false;
 			}

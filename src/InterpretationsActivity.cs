@@ -133,9 +133,9 @@ namespace AstrologicalChartsPro
         private void LoadMainInterp(IGetIdsList item, List<Interpretation> list)
         {
             var skyInfo = item as ObjectDetailedInfo;
-            // Only planets listed before Earth2, excluding Earth, get the sign summary and state
+            // Only bodies, not lots (GrebAll) and not Earth, get the sign summary and state
             // entries.
-            if (skyInfo != null && skyInfo.Instance.Instance.PlanetEnum < Planet.Earth2 && skyInfo.Instance.Instance.PlanetEnum != Planet.Earth)
+            if (skyInfo != null && skyInfo.Instance.Instance.PlanetEnum < Planet.GrebAll && skyInfo.Instance.Instance.PlanetEnum != Planet.Earth)
             {
                 Interpretation main = new Interpretation(); ;
                 main.Title = StaticAstroData.Oddc.GetDesciption(skyInfo.Instance.Instance.PlanetEnum.ToString());

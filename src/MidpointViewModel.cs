@@ -14,9 +14,9 @@ namespace AstrologicalChartsPro
 
 			public MidpointViewModel()
 			{
-				// Only objects ordered before ChironRetrograde in the Planet enum that also have a
+				// Only objects ordered before Hiron in the Planet enum that also have a
 				// nonzero SettingValue0 take part.
-				connectedObjects.AddRange(SkyInstanceNameValue.ListInstance.Where(w => w.Instance.SettingValue0 != 0 && (int)w.Instance.PlanetEnum < (int)Planet.ChironRetrograde));
+				connectedObjects.AddRange(SkyInstanceNameValue.ListInstance.Where(w => w.Instance.SettingValue0 != 0 && (int)w.Instance.PlanetEnum < (int)Planet.Hiron));
 				Dictionary<HouseSetting, double> hb = StaticAstroData.Hb.GetHouseNameAngleFull;
 				for (int i = 0; i < connectedObjects.Count; i++)
 				{
@@ -42,7 +42,7 @@ namespace AstrologicalChartsPro
 				// matched against first-chart midpoints but never produce their own.
 				if (StaticAstroData.IsDualChart)
 				{
-					connectedObjects.AddRange(SkyInstanceNameValue2.ListInstance2.Where(w => w.Instance.SettingValue1 != 0 && (int)w.Instance.PlanetEnum < (int)Planet.ChironRetrograde));
+					connectedObjects.AddRange(SkyInstanceNameValue2.ListInstance2.Where(w => w.Instance.SettingValue1 != 0 && (int)w.Instance.PlanetEnum < (int)Planet.Hiron));
 				}
 
 				foreach (var item in connectedObjects)

@@ -14,8 +14,6 @@ using Android.Graphics;
 using Android.Util;
 using SQLite;
 
-using AstrologicalChartsPro.AstroData;
-
 namespace AstrologicalChartsPro
 {
 	[Activity (Label = "",MainLauncher = false,Icon = "@mipmap/icon")]
@@ -398,7 +396,7 @@ namespace AstrologicalChartsPro
 
 		void EditPlace ()
 		{
-            if (city.IdCity > 99400)
+            if (city != null && city.IdCity > 99400)
             {
                 var intent = new Intent(this, typeof(EditCityActivity));
                 intent.PutExtra("IdCity", city.IdCity);

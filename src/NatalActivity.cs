@@ -3,7 +3,6 @@ using Android.App;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
-using OpenAstro.Client;
 using Android.Content.PM;
 using Object = Java.Lang.Object;
 

@@ -31,11 +31,11 @@ namespace AstrologicalChartsPro {
         /// lists, so the caches may no longer match a replaced database file.
         /// </summary>
         public void InitNatal() {
-            natalCon = new SQLiteConnection(Path.Combine(dbPath, dbName), false, null);
+            natalCon = new SQLiteConnection(Path.Combine(dbPath, dbName), false);
         }
 
         public NatalDataContext() {
-            natalCon = new SQLiteConnection(Path.Combine(dbPath, dbName), false, null);
+            natalCon = new SQLiteConnection(Path.Combine(dbPath, dbName), false);
             natalCon.CreateTable<Natal>(CreateFlags.None);
             natalCon.CreateTable<CatalogNatal>(CreateFlags.None);
             natalCon.CreateTable<MyInterpretation>(CreateFlags.None);

@@ -8,7 +8,6 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using Android.OS;
-using OpenAstro.Client;
 using Java.IO;
 using Java.Net;
 using Android.Provider;

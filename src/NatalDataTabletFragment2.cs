@@ -2,7 +2,6 @@ using System.Linq;
 using Android.App;
 using Android.Views;
 using Android.OS;
-using OpenAstro.Client;
 
 namespace AstrologicalChartsPro
 {

@@ -53,11 +53,11 @@ namespace AstrologicalChartsPro
 				// The first entry is handled separately so its row is built from
 				// ListInstanceAll2[0] rather than from the instance itself.
 				var skyInst = SkyInstance.ListAllInst.Skip (1);
-				if (SkyInstance.ListAllInst [0].SettingValue0 != SkyInstanceValue0.None) {
+				if (SkyInstance.ListAllInst [0].SettingValue0 != UsingType.NoUse) {
 					objects.Add (new Object2Info(SkyInstanceNameValue2.ListInstanceAll2 [0]));
 				}
 				foreach (var inst in skyInst) {
-					if (inst.SettingValue0 != SkyInstanceValue0.None) {
+					if (inst.SettingValue0 != UsingType.NoUse) {
 						objects.Add (new Object2Info(inst, isDualChart, isChart14, StaticAstroData.IsHelioPlanet (inst)));
 					}
 				}

@@ -220,10 +220,10 @@ namespace AstrologicalChartsPro
                         TitleZodiac = GetTitleZodiac;
                         IdHouse = inst.Instance.SkyInstanceNameEnum + "." + (int)house.Home;
                         TitleHouse = GetTitleHouse;
-                        // A retrograde entry is added only for objects before Planet.Cheron that
+                        // A retrograde entry is added only for objects before Planet.Hiron that
                         // have a state symbol; this runs before the sign state is appended to
                         // SymbolR.
-                        if (inst.Instance.PlanetEnum < Planet.Cheron && !string.IsNullOrEmpty(SymbolR))
+                        if (inst.Instance.PlanetEnum < Planet.Hiron && !string.IsNullOrEmpty(SymbolR))
                         {
                             IdRetro = inst.Instance.SkyInstanceNameEnum + "." + SymbolR;
                             TitleRetro = GetTitleRetro;

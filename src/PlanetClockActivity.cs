@@ -78,7 +78,7 @@ namespace AstrologicalChartsPro
 
 			// Starts from the latest sunrise not after the chart time, so the first day shown
 			// contains that moment.
-			var rise = list.LastOrDefault (t => t.State == DayState.SunRise && t.TimeValue <= gmtDate);
+			var rise = list.LastOrDefault (t => t.State == DayState.SunRice && t.TimeValue <= gmtDate);
 			if (rise != null) {
 				// Days since the first solar day, split into 30-day months, both 1-based: 65 days
 				// gives day 6 of month 3.
@@ -103,7 +103,7 @@ namespace AstrologicalChartsPro
 						lines.Add (new PlanetClockLine (i + 1, sunrise.AddMinutes (i * minutes), s));
 					}
 
-					var rise2 = list.FirstOrDefault (t => t.State == DayState.SunRise && t.TimeValue > sett.TimeValue);
+					var rise2 = list.FirstOrDefault (t => t.State == DayState.SunRice && t.TimeValue > sett.TimeValue);
 					if (rise2 != null) {
 						DateTime asrise = rise2.TimeValue;
 						// Adding 1440 covers the night crossing midnight. Sunset 18:00 to sunrise
@@ -148,7 +148,7 @@ namespace AstrologicalChartsPro
 								lines.Add (new PlanetClockLine (i + 1, asrise.AddMinutes (i * minutes3), s2));
 							}
 
-							var rise3 = list.FirstOrDefault (t => t.State == DayState.SunRise && t.TimeValue > set2.TimeValue);
+							var rise3 = list.FirstOrDefault (t => t.State == DayState.SunRice && t.TimeValue > set2.TimeValue);
 							if (rise3 != null) {
 								DateTime asrise2 = rise3.TimeValue;
 								double minutes4 = (asrise2.Hour * 60 + asrise2.Minute + 1440 - assunset.Hour * 60 - assunset.Minute) / 12d;

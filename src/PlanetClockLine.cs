@@ -13,7 +13,7 @@ namespace AstrologicalChartsPro
 		public string Time { get; private set; }
 		string planet;
 		public string Planet { get { return planet; } }
-		public PlanetClockLine(int n, System.DateTime dt, AstroLib.Planet pl)
+		public PlanetClockLine(int n, System.DateTime dt, Planet pl)
 		{
 			Number = n.ToString();
 			DateTimeValue = dt;

@@ -319,7 +319,7 @@ namespace AstrologicalChartsPro
             points.Clear();
             foreach (SkyInstance si in SkyInstance.ListAllInst)
             {
-                if (si.SettingValue0 != NatalPlanetSet.NotValue && StaticAstroData.IsUsePlanet(si, false))
+                if (si.SettingValue0 != UsingType.NoUse && StaticAstroData.IsUsePlanet(si, false))
                 {
                     var bitmap = si.GetBitmap(size);
                     var angle = si.Value;
@@ -379,7 +379,7 @@ namespace AstrologicalChartsPro
             points.Clear();
             foreach (SkyInstance si in SkyInstance.ListAllInst)
             {
-                if (si.SettingValue1 != NatalPlanetSet.NotValue && StaticAstroData.IsUsePlanet(si, true))
+                if (si.SettingValue1 != UsingType.NoUse && StaticAstroData.IsUsePlanet(si, true))
                 {
                     var bitmap = si.GetBitmap2(size);
                     var angle = si.Value2;

@@ -46,9 +46,9 @@ namespace AstrologicalChartsPro
         protected int width, height;
 
         protected int size;
-        protected int zodLines;
+        protected static int zodLines;
 
-        protected double toPi = Math.PI / 180;
+        protected static double toPi = Math.PI / 180;
 
         protected Paint paint = new Paint();
         protected Paint paint2 = new Paint();
@@ -471,7 +471,7 @@ namespace AstrologicalChartsPro
             points.Clear();
             foreach (SkyInstance si in SkyInstance.ListAllInst)
             {
-                if (si.SettingValue0 != SestyarnyKod.Exclude && StaticAstroData.IsUsePlanet(si, false))
+                if (si.SettingValue0 != UsingType.NoUse && StaticAstroData.IsUsePlanet(si, false))
                 {
                     Bitmap bm = si.GetBitmap(size);
                     float f = si.Value;
@@ -527,9 +527,8 @@ namespace AstrologicalChartsPro
 
         protected virtual void MovePlanets2(Canvas canvas)
         {
-            // House cusps of the second chart are skipped for chart types from QuadraticSynastry
-            // upward.
-            if (StaticAstroData.ChartTypes < (int)ChartTypes.QuadraticSynastry)
+            // House cusps of the second chart are skipped for chart types from 14 upward.
+            if (StaticAstroData.ChartTypes < 14)
             {
                 DrawHouses2(canvas);
             }
@@ -537,7 +536,7 @@ namespace AstrologicalChartsPro
             points.Clear();
             foreach (SkyInstance si in SkyInstance.ListAllInst)
             {
-                if (si.SettingValue1 != SestyarnyKod.Exclude && StaticAstroData.IsUsePlanet(si, true))
+                if (si.SettingValue1 != UsingType.NoUse && StaticAstroData.IsUsePlanet(si, true))
                 {
                     Bitmap bm = si.GetBitmap2(size);
                     float f = si.Value2;
