@@ -1742,6 +1742,8 @@ namespace AstrologicalChartsPro
             if (StaticAstroData.HideNatalInReturnProgres)
             {
                 StaticAstroData.Eph = StaticAstroData.Adc.SelectEphemeridesMidle(StaticAstroData.PeopleBirthday.AddDays(YearsDeltaProgress), StaticAstroData.PeopleGmt);
+                // The searches in time (prediction, ingresses) read the progressed chart as Eph2.
+                StaticAstroData.Eph2 = StaticAstroData.Eph;
                 // ProgresTransit casts the progressed houses for the current place instead of the
                 // birth place.
                 StaticAstroData.Hb.TangLat = StaticAstroData.ProgresTransit ? StaticAstroData.CurrentLat : StaticAstroData.PeopleLat;
@@ -2650,12 +2652,13 @@ namespace AstrologicalChartsPro
         }
 
         /// <summary>
-        /// Listening stops when the screen is left, to save power. OnStart registers again only
-        /// when locationProviders is null.
+        /// Listening stops when the screen is left, to save power. The provider list is cleared, so
+        /// OnStart registers again when the screen returns.
         /// </summary>
         protected override void OnPause()
         {
             base.OnPause();
+            locationProviders = null;
             if (useGps && locMgr != null)
             {
                 locMgr.RemoveUpdates(this);

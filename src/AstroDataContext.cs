@@ -1833,7 +1833,8 @@ namespace AstrologicalChartsPro
             var planets = SkyInstance.PlanetFullUse0.ToList();
             var asps = Aspect.ListAspect.Where(a => a.Active > 0);
             Aspect aspPar = Aspect.ListAspect[0];
-            DateTime DtEp0 = StaticAstroData.Eph.DateId;
+            // With the natal hidden Eph is the progressed chart, so the birth moment comes from the person.
+            DateTime DtEp0 = StaticAstroData.PeopleBirthday.AddHours(-StaticAstroData.PeopleGmt);
             DateTime DtBirth = StaticAstroData.Eph2.DateId.Date;
             float monthlength = StaticAstroData.GetMonth();
             float yearlength = StaticAstroData.YearLength(0, 0);
@@ -3179,7 +3180,8 @@ namespace AstrologicalChartsPro
             var listGmt = StaticAstroData.Gdc.GetTimeZonesList(epGe, dtFirst, dtLast);
             float monthlength = StaticAstroData.GetMonth();
 
-            DateTime DtEp = StaticAstroData.Eph.DateId;
+            // The birth moment (Eph is the progressed chart when the natal is hidden).
+            DateTime DtEp = StaticAstroData.PeopleBirthday.AddHours(-StaticAstroData.PeopleGmt);
             DateTime DtBirth;
             DateTime dtLast2;
             if (ternar)

@@ -166,13 +166,13 @@ namespace AstrologicalChartsPro
         public ElementQualiryViewModel(bool all = false)
         {
             IEnumerable<SkyInstance> si;
-            // Heliocentric charts below type 14 take out Earth and the Moon from the default set,
+            // Heliocentric charts below type 14 take out the Sun and the Moon from the default set,
             // or keep only objects that StaticAstroData.IsHelioPlanet accepts when all is true;
             // every other case leaves out Earth. An object with SettingValue0 equal to zero is
             // always skipped.
             if(AstroDataContext.IsHelioCentr && StaticAstroData.ChartTypes < 14)
             {
-                si = all ? SkyInstance.ListAllInst.Where(i => StaticAstroData.IsHelioPlanet(i) && i.SettingValue0 !=0) : SkyInstance.Planets11.Where(i => i.PlanetEnum != Planet.Earth && i.PlanetEnum != Planet.Moon && i.SettingValue0 != 0);
+                si = all ? SkyInstance.ListAllInst.Where(i => StaticAstroData.IsHelioPlanet(i) && i.SettingValue0 !=0) : SkyInstance.Planets11.Where(i => i.PlanetEnum != Planet.Sun && i.PlanetEnum != Planet.Moon && i.SettingValue0 != 0);
             }
             else
             {

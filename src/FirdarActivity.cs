@@ -262,7 +262,8 @@ namespace AstrologicalChartsPro
 				}
 				for (int i = 0; i < 6; i++)
 				{
-					var next = GetNextPlanet(z);
+					// After the node pair the cycle goes on from the planet that follows t.
+					var next = GetNextPlanet(z.PlanetEnum == Planet.NodeDownTrue ? SkyInstance.ListSkyInst[(int)t + 1] : z);
 					dt = dt.AddDays(z.FirdarLength * days);
 					listTemp.Add(new FirdarItem(next, dt, true));
 					z = next;

@@ -93,8 +93,7 @@ namespace AstrologicalChartsPro {
 					case 116:
 						return (float)hs.HousesGroup.Mc;
 					case 117:
-						// Id 117 returns the Dsc value even though GetNameById names it Ic.
-						return (float)hs.HousesGroup.Dsc;
+						return (float)hs.HousesGroup.Ic;
 					default:
 						if (id < 113 && hs.AllHoses.Length == 12)
 							return (float)hs.AllHoses [id - 101];

@@ -327,7 +327,7 @@ namespace AstrologicalChartsPro
         void spCountry_ItemSelected(object sender, AdapterView.ItemSelectedEventArgs e)
         {
             var tempCtr = StaticAstroData.Gdc.ListCountries.ElementAt(e.Position);
-            if ((tempCtr != null) && (country != null) && (tempCtr.IdCountry != country.IdCountry))
+            if ((tempCtr != null) && (country != null ? tempCtr.IdCountry != country.IdCountry : e.Position > 0))
             {
                 country = tempCtr;
                 cities = StaticAstroData.Gdc.GetCities(country.IdCountry);
@@ -351,7 +351,7 @@ namespace AstrologicalChartsPro
 		void spTimeZone_ItemSelected(object sender, AdapterView.ItemSelectedEventArgs e)
 		{
 			var tempTz = StaticAstroData.Gdc.ListTimeZones.ElementAt(e.Position);
-			if ((tempTz != null) && (timeZone!=null) && (tempTz.IdTimeZone != timeZone.IdTimeZone)) 
+			if ((tempTz != null) && (timeZone != null ? tempTz.IdTimeZone != timeZone.IdTimeZone : e.Position > 0)) 
 			{
 				timeZone = tempTz;
 				idTz = timeZone.IdTimeZone;

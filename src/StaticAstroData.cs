@@ -572,11 +572,12 @@ namespace AstrologicalChartsPro
         }
 
         /// <summary>
-        /// Zone of the first person's place; the transit zone when the place is unknown.
+        /// Zone of the first chart: the first person's place, or the transit zone when that chart is
+        /// the current moment (types 0, 13, 14 without natal) or the place is unknown.
         /// </summary>
         public static int GetTimeZoneId()
         {
-            return PeopleCity != null ? PeopleCity.TimeZoneId : GetTransitTimeZoneId();
+            return PeopleCity != null && (IsNatal || chartTypes > 0 && chartTypes < 13) ? PeopleCity.TimeZoneId : GetTransitTimeZoneId();
         }
 
         /// <summary>

@@ -59,6 +59,8 @@ namespace StandIn
                 Print("the app's process has ended");
             else
             {
+                // Work that came back to the UI thread since the last command (a Task's continuation) runs first, as a phone's looper runs it at once.
+                Host.Loop.RunUntilIdle();
                 Host.Loop.Run(action);
                 Host.Loop.RunUntilIdle();
                 if (Host.Killed)
@@ -97,6 +99,7 @@ namespace StandIn
                     case "gps": return Gps(double.Parse(args[0], CultureInfo.InvariantCulture), double.Parse(args[1], CultureInfo.InvariantCulture));
                     case "alarms": return Alarms();
                     case "fire": return Fire();
+                    case "picked": return Picked(rest);
                     default: return Say("unknown command: " + words[0]);
                 }
             }
@@ -135,14 +138,23 @@ namespace StandIn
                 View found = null;
                 Do(() => found = Shown(Views()).OfType<AdapterView>()
                     .Where(list => row >= 0 && row < (list.RowAdapter?.Count ?? 0))
-                    .Select(list => Shown(All(list.RowAdapter.GetView(row, null, list))).FirstOrDefault(v => Named(v, id.Substring(0, at))))
+                    .Select(list => Shown(All(RowView(list, row))).FirstOrDefault(v => Named(v, id.Substring(0, at))))
                     .FirstOrDefault(v => v != null));
                 return found;
             }
             return Shown(Views()).FirstOrDefault(v => Named(v, id));
         }
 
-        static bool Named(View v, string id) => v.Id != -1 && (Host.ResourceName(v.Id) == id || v.Id.ToString() == id);
+        /// <summary>Row n of a list as the screen shows it: a list lays out its rows in order from where it is scrolled to, so those above row n are made first.</summary>
+        static View RowView(AdapterView list, int n)
+        {
+            for (int i = list is ListView lv ? Math.Min(lv.FirstVisible, n) : n; i < n; i++)
+                list.RowAdapter.GetView(i, null, list);
+            return list.RowAdapter.GetView(n, null, list);
+        }
+
+        /// <summary>A view with an id by its id name or number; one without (made in code) by the type name the screen shows for it.</summary>
+        static bool Named(View v, string id) => v.Id != -1 ? Host.ResourceName(v.Id) == id || v.Id.ToString() == id : (v.TypeName ?? v.GetType().Name) == id;
 
         /// <summary>The views of a tree (parents first) that are shown, not gone or inside a hidden one.</summary>
         static IEnumerable<View> Shown(IEnumerable<View> views)
@@ -177,9 +189,11 @@ namespace StandIn
 
         public string Check(string id) => OnView<CompoundButton>(id, v => v.PerformTap());
 
-        /// <summary>Chooses row n of a list (item click) or a spinner (item selected).</summary>
+        /// <summary>Chooses row n of a list (item click) or a spinner (item selected), or drags a seek bar to n.</summary>
         public string Pick(string id, int n)
         {
+            if (Find(id) is SeekBar bar)
+                return Do(() => bar.Progress = n);
             var view = Find(id) as AdapterView;
             if (view == null)
                 return Say("no list or spinner " + id + " on the screen");
@@ -189,9 +203,14 @@ namespace StandIn
             return Do(() =>
             {
                 if (view is AbsSpinner spinner)
+                {
                     spinner.SetSelection(n);
+                    // A spinner in a list row is laid out with its row, which the layout pass over the window does not reach.
+                    if (id.Contains('@'))
+                        spinner.LayoutSelection();
+                }
                 else
-                    view.PerformItemClick(view.RowAdapter.GetView(n, null, view), n);
+                    view.PerformItemClick(RowView(view, n), n);
             });
         }
 
@@ -299,7 +318,7 @@ namespace StandIn
         {
             if (n < 0 || n >= (list.Adapter?.Count ?? 0))
                 return Say("no row " + n);
-            return Do(() => list.PerformItemClick(list.Adapter.GetView(n, null, list), n));
+            return Do(() => list.PerformItemClick(RowView(list, n), n));
         }
 
         /// <summary>Answers the date picker showing with year, month (1-12) and day.</summary>
@@ -377,6 +396,17 @@ namespace StandIn
                 return Say("no alarms");
             return Say(string.Join("\n", Host.Alarms.OrderBy(a => a.TriggerAt).Select(a =>
                 "alarm in " + TimeSpan.FromMilliseconds(Math.Max(0, a.TriggerAt - Host.Uptime)).ToString(@"d\.hh\:mm\:ss") + ": " + a.Operation.Intent)));
+        }
+
+        /// <summary>The other app started for a result (the image picker) answers with the file chosen there.</summary>
+        public string Picked(string file)
+        {
+            var caller = Host.ResultWaiting;
+            if (caller == null || caller.Finished || file == "")
+                return Say("no app waits for a file");
+            Host.ResultWaiting = null;
+            var data = new Intent { Data = Android.Net.Uri.FromFile(new Java.IO.File(Path.GetFullPath(file))) };
+            return Do(() => caller.PerformResult(Host.ResultRequest, Result.Ok, data));
         }
 
         /// <summary>Delivers the next alarm to its receiver now.</summary>

@@ -2,8 +2,9 @@
 //   dotnet run --project stubs/Device [-- --tablet] [--data DIR]
 // starts the app's launcher activity, then reads one command a line from standard input
 // (screen, tap, long, type, pick, check, menu, tab, button, item, date, time, back, gps, alarms,
-// fire, quit) and prints what the device shows as it happens. A view inside row N of a list is
-// named ID@N (e.g. tap btnEdit@2).
+// fire, picked FILE, quit) and prints what the device shows as it happens. A view inside row N of a list is
+// named ID@N (e.g. tap btnEdit@2); a view without an id by the type the screen shows for it
+// (e.g. check CheckBox).
 using System;
 
 namespace StandIn

@@ -196,7 +196,7 @@ namespace StandIn
                 Line(depth, "(rows " + first + "-" + (last - 1) + " of " + adapter.Count + ")");
         }
 
-        /// <summary>A row in one line: what each shown view of it shows, in order.</summary>
+        /// <summary>A row in one line: its highlight colour, then what each shown view of it shows, in order.</summary>
         static string Row(View row)
         {
             var parts = new List<string>();
@@ -214,6 +214,10 @@ namespace StandIn
                     Walk(c);
             }
             Walk(row);
+            // A row coloured apart from the plain light or dark background (a highlight) shows its colour.
+            var bg = row?.BackgroundColor;
+            if (bg != null && !bg.Value.Equals(Color.White) && !bg.Value.Equals(Color.Black))
+                parts.Insert(0, "bg " + bg.Value);
             return string.Join(" | ", parts);
         }
     }

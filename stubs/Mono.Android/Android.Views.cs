@@ -114,7 +114,7 @@ namespace Android.Views
 
         public virtual void Draw(Canvas canvas) => OnDraw(canvas);
 
-        /// <summary>A tap: touch down and up, then a click unless a touch handler consumed it.</summary>
+        /// <summary>A tap: touch down and up, then a click unless a touch handler consumed it; a view that takes no clicks (no listener, not a button or field) leaves the tap to its parent.</summary>
         internal virtual void PerformTap()
         {
             if (Touch != null)
@@ -126,7 +126,10 @@ namespace Android.Views
                 if (down.Handled || up.Handled)
                     return;
             }
-            PerformClick();
+            if (click == null && LongClick == null && !(this is Android.Widget.Button || this is Android.Widget.ImageButton || this is Android.Widget.EditText) && ParentView != null)
+                ParentView.PerformTap();
+            else
+                PerformClick();
         }
 
         internal virtual void PerformClick() => click?.Invoke(this, EventArgs.Empty);

@@ -68,7 +68,8 @@ namespace Android.Widget
         {
             this.context = context;
             this.resource = resource;
-            this.objects = objects as List<T> ?? new List<T>(objects);
+            // Mono.Android hands Java a copy of a .NET list (JavaList), so the adapter's later Add/Remove leave the app's list alone.
+            this.objects = new List<T>(objects);
         }
 
         public override int Count => objects.Count;

@@ -36,6 +36,10 @@ namespace Android
         internal static readonly List<object> Windows = new List<object>();
 
         internal static readonly List<Alarm> Alarms = new List<Alarm>();
+
+        /// <summary>The app's activity that started another app for a result (the image picker), and its request code.</summary>
+        internal static Activity ResultWaiting;
+        internal static int ResultRequest;
         internal static readonly Looper Loop = new Looper();
         static readonly DateTime bootTime = DateTime.UtcNow;
 
@@ -64,6 +68,7 @@ namespace Android
             Killed = false;
             Windows.Clear();
             Alarms.Clear();
+            ResultWaiting = null;
             PendingIntent.All.Clear();
             Locations.LocationManager.Listeners.Clear();
             SharedPreferences.Reset();
@@ -96,6 +101,11 @@ namespace Android
             if (intent.Component == null)
             {
                 Print("intent: " + intent);
+                if (requestCode >= 0 && from is Activity waiting)
+                {
+                    ResultWaiting = waiting;
+                    ResultRequest = requestCode;
+                }
                 return;
             }
             var caller = from as Activity;

@@ -7,36 +7,48 @@ namespace DataGen
     /// <summary>
     /// ObjZodAspData, TransitObjAspData, SynastryObjAspData and ObjectsDescription: one plain row
     /// in Russian and one in English for each key that the screens look up, worded from the parts
-    /// of the key. Keys: object in sign "Sun.Ari" and in house "Moon.4", retrograde or stationary
-    /// "Mercury.R"/".S", aspect "Sun.Asp90.Moon" (lower Planet value first; transits: transiting
-    /// body first) and to an angle "Venus.Asp0.Asc", house cusp sign "1.Leo" and house lord
-    /// "1.10", transit in a natal house "Jupiter.7"; descriptions by Planet name, dignity and
-    /// aspect figure.
+    /// of the key. Keys: object or lot in sign "Sun.Ari" and in house "Moon.4", retrograde or
+    /// stationary "Mercury.R"/".S", void-of-course Moon "Moon.v/c", aspect "Sun.Asp90.Moon" (lower
+    /// Planet value first, two lots in either order; transits: transiting body first) and to an
+    /// angle "Venus.Asp0.Asc", house cusp sign "1.Leo" and house lord "1.10", transit in a natal
+    /// house "Jupiter.7" and to a natal lot "Sun.Asp0.GrebAll"; descriptions by Planet name,
+    /// dignity and aspect figure.
     /// </summary>
     static class Texts
     {
-        /// <summary>The Planet enum (MainData.cs) from Sun to Aza: name, English, Russian.</summary>
+        /// <summary>The Planet enum (MainData.cs) from Earth to Aza: name, English, Russian.</summary>
         static readonly (string Id, string En, string Ru)[] Objects =
         {
-            ("Sun", "Sun", "Солнце"), ("Moon", "Moon", "Луна"), ("Mercury", "Mercury", "Меркурий"),
+            ("Earth", "Earth", "Земля"), ("Sun", "Sun", "Солнце"), ("Moon", "Moon", "Луна"), ("Mercury", "Mercury", "Меркурий"),
             ("Venus", "Venus", "Венера"), ("Mars", "Mars", "Марс"), ("Jupiter", "Jupiter", "Юпитер"),
             ("Saturn", "Saturn", "Сатурн"), ("Uranus", "Uranus", "Уран"), ("Neptune", "Neptune", "Нептун"),
             ("Pluto", "Pluto", "Плутон"), ("Cerera", "Ceres", "Церера"), ("Pallada", "Pallas", "Паллада"),
             ("Junona", "Juno", "Юнона"), ("Vesta", "Vesta", "Веста"), ("Hiron", "Chiron", "Хирон"),
-            ("Fall", "Fall", "Фалл"), ("Lilit", "Lilith", "Лилит"), ("NodeUpTrue", "North Node", "Северный узел"),
+            ("Fall", "Pholus", "Фол"), ("Lilit", "Lilith", "Лилит"), ("NodeUpTrue", "North Node", "Северный узел"),
             ("NodeDownTrue", "South Node", "Южный узел"), ("Selena", "Selena", "Селена"), ("WhiteMoon", "White Moon", "Белая Луна"),
             ("Kupidon", "Cupido", "Купидон"), ("Gades", "Hades", "Гадес"), ("Zevs", "Zeus", "Зевс"),
             ("Kronos", "Kronos", "Кронос"), ("Apollon", "Apollon", "Аполлон"), ("Admetos", "Admetos", "Адмет"),
-            ("Vulkan", "Vulkanus", "Вулкан"), ("Poseidon", "Poseidon", "Посейдон"), ("Prozerpina", "Proserpina", "Прозерпина"),
+            ("Vulkan", "Vulcan", "Вулкан"), ("Poseidon", "Poseidon", "Посейдон"), ("Prozerpina", "Proserpina", "Прозерпина"),
             ("NodeUpMidle", "Mean North Node", "Средний северный узел"), ("NodeDownMidle", "Mean South Node", "Средний южный узел"),
-            ("Irida", "Irida", "Ирида"), ("Priap", "Priapus", "Приап"), ("Razi", "Razi", "Рази"),
+            ("Irida", "Eris", "Эрида"), ("Priap", "Priapus", "Приап"), ("Razi", "Razi", "Рази"),
             ("Haurang", "Haurang", "Хаурванг"), ("Vanand", "Vanand", "Ванант"), ("Vakshia", "Vakshia", "Вакшия"),
             ("Rapitvina", "Rapitvina", "Рапитвина"), ("Druge", "Druge", "Друже"), ("Tishtar", "Tishtar", "Тиштар"),
             ("Aza", "Aza", "Аза"),
         };
 
-        /// <summary>The bodies shown by default (SettingsDataContext): their aspects get rows.</summary>
-        static readonly string[] Main = { "Sun", "Moon", "Mercury", "Venus", "Mars", "Jupiter", "Saturn", "Uranus", "Neptune", "Pluto", "Lilit", "NodeUpTrue" };
+        /// <summary>The lots that NatalDataContext seeds, by their Tag (LotFormula.cs).</summary>
+        static readonly (string Id, string En, string Ru)[] Lots =
+        {
+            ("GrebCross", "Lot of the Head", "Жребий головы"), ("GrebFortuna", "Lot of Fortune", "Жребий фортуны"),
+            ("GrebSocroven", "Lot of Treasure", "Жребий сокровенного"), ("GrebStone", "Lot of Stone", "Жребий камня"),
+            ("GrebHappy", "Lot of Weight", "Жребий веса"), ("GrebHealth", "Lot of Health", "Жребий здоровья"),
+            ("GrebIllness", "Lot of Illness", "Жребий болезни"), ("GrebLove", "Lot of Love", "Жребий любви"),
+            ("GrebCherva", "Lot of Illness (second)", "Второй жребий болезни"), ("GrebChildren", "Lot of Children", "Жребий детей"),
+            ("GrebMoney", "Lot of Money", "Жребий денег"), ("GrebDeath", "Lot of Death", "Жребий смерти"),
+        };
+
+        /// <summary>A natal lot as the prediction list names it (Planet.GrebAll).</summary>
+        static readonly (string Id, string En, string Ru) AnyLot = ("GrebAll", "lot", "жребий");
 
         static readonly (string Id, string En, string Ru)[] Signs =
         {
@@ -87,9 +99,30 @@ namespace DataGen
             return char.ToUpperInvariant(s[0]) + s.Substring(1);
         }
 
-        static IEnumerable<(string Id, string En, string Ru)> MainObjects
+        /// <summary>Everything that can be shown and aspected: the Planet members, then the lots.</summary>
+        static IEnumerable<(string Id, string En, string Ru)> Bodies
         {
-            get { return Main.Select(m => Objects.First(o => o.Id == m)); }
+            get { return Objects.Concat(Lots); }
+        }
+
+        /// <summary>
+        /// The pairs of bodies in key order (the lower Planet value first), with a body paired with
+        /// itself when self is set; two lots share Planet.GrebAll, so they come in both orders.
+        /// </summary>
+        static IEnumerable<((string Id, string En, string Ru), (string Id, string En, string Ru))> Pairs(bool self)
+        {
+            var all = Bodies.ToList();
+            for (int i = 0; i < all.Count; i++)
+            {
+                for (int j = self ? i : i + 1; j < all.Count; j++)
+                {
+                    yield return (all[i], all[j]);
+                    if (j != i && Lots.Contains(all[i]))
+                    {
+                        yield return (all[j], all[i]);
+                    }
+                }
+            }
         }
 
         public static void Write(string dir)
@@ -154,7 +187,7 @@ namespace DataGen
         /// <summary>The rows of one chart (InterpType 0).</summary>
         static IEnumerable<(string, Text)> Chart()
         {
-            foreach (var o in Objects)
+            foreach (var o in Bodies)
             {
                 var p = Name(o);
                 foreach (var z in Signs)
@@ -167,27 +200,27 @@ namespace DataGen
                 }
             }
             // Retrograde and stationary states: the bodies from Mercury to Vesta.
-            foreach (var o in Objects.Skip(2).Take(12))
+            foreach (var o in Objects.Skip(3).Take(12))
             {
                 yield return (o.Id + ".R", new Text(o.En + " is retrograde.", o.Ru + ": ретроградное движение."));
                 yield return (o.Id + ".S", new Text(o.En + " is stationary.", o.Ru + ": стояние."));
             }
-            var main = MainObjects.ToList();
+            // The Moon's state mark when void of course (the string vcShow).
+            yield return ("Moon.v/c", new Text("The Moon is void of course.", "Луна без курса."));
             foreach (var a in Aspects)
             {
                 var asp = AspectName(a);
-                for (int i = 0; i < main.Count; i++)
+                foreach (var (first, second) in Pairs(false))
                 {
-                    foreach (var o2 in main.Skip(i + 1))
-                    {
-                        var (first, second) = Ordered(main[i], o2);
-                        yield return (first.Id + "." + a.Id + "." + second.Id,
-                            new Text(first.En + " " + asp.En + " " + second.En + ".", Capital(asp.Ru) + ": " + first.Ru + " — " + second.Ru + "."));
-                    }
+                    yield return (first.Id + "." + a.Id + "." + second.Id,
+                        new Text(first.En + " " + asp.En + " " + second.En + ".", Capital(asp.Ru) + ": " + first.Ru + " — " + second.Ru + "."));
+                }
+                foreach (var o in Bodies)
+                {
                     foreach (var angle in Angles)
                     {
-                        yield return (main[i].Id + "." + a.Id + "." + angle.Id,
-                            new Text(main[i].En + " " + asp.En + " " + angle.En + ".", Capital(asp.Ru) + ": " + main[i].Ru + " — " + angle.Ru + "."));
+                        yield return (o.Id + "." + a.Id + "." + angle.Id,
+                            new Text(o.En + " " + asp.En + " " + angle.En + ".", Capital(asp.Ru) + ": " + o.Ru + " — " + angle.Ru + "."));
                     }
                 }
             }
@@ -204,22 +237,15 @@ namespace DataGen
             }
         }
 
-        /// <summary>The pair in key order: the lower Planet value first.</summary>
-        static ((string Id, string En, string Ru), (string Id, string En, string Ru)) Ordered((string Id, string En, string Ru) a, (string Id, string En, string Ru) b)
-        {
-            return Array.IndexOf(Objects, a) <= Array.IndexOf(Objects, b) ? (a, b) : (b, a);
-        }
-
         /// <summary>Transits (InterpType 1): transiting body first, then the natal point.</summary>
         static IEnumerable<(string, Text)> Transits()
         {
-            var main = MainObjects.ToList();
-            foreach (var t in main)
+            foreach (var t in Bodies)
             {
                 foreach (var a in Aspects)
                 {
                     var asp = AspectName(a);
-                    foreach (var n in main.Concat(Angles))
+                    foreach (var n in Bodies.Concat(Angles).Append(AnyLot))
                     {
                         yield return (t.Id + "." + a.Id + "." + n.Id,
                             new Text("Transiting " + t.En + " " + asp.En + " natal " + n.En + ".", "Транзит. " + Capital(asp.Ru) + ": " + t.Ru + " — " + n.Ru + " радикса."));
@@ -235,22 +261,20 @@ namespace DataGen
         /// <summary>Synastry (InterpType 2): pairs in Planet order, a body with itself included.</summary>
         static IEnumerable<(string, Text)> Synastry()
         {
-            var main = MainObjects.ToList();
             foreach (var a in Aspects)
             {
                 var asp = AspectName(a);
-                for (int i = 0; i < main.Count; i++)
+                foreach (var (first, second) in Pairs(true))
                 {
-                    foreach (var o2 in main.Skip(i))
-                    {
-                        var (first, second) = Ordered(main[i], o2);
-                        yield return (first.Id + "." + a.Id + "." + second.Id,
-                            new Text(first.En + " of one partner " + asp.En + " " + second.En + " of the other.", "Синастрия. " + Capital(asp.Ru) + ": " + first.Ru + " — " + second.Ru + "."));
-                    }
+                    yield return (first.Id + "." + a.Id + "." + second.Id,
+                        new Text(first.En + " of one partner " + asp.En + " " + second.En + " of the other.", "Синастрия. " + Capital(asp.Ru) + ": " + first.Ru + " — " + second.Ru + "."));
+                }
+                foreach (var o in Bodies)
+                {
                     foreach (var angle in Angles)
                     {
-                        yield return (main[i].Id + "." + a.Id + "." + angle.Id,
-                            new Text(main[i].En + " of one partner " + asp.En + " the " + angle.En + " of the other.", "Синастрия. " + Capital(asp.Ru) + ": " + main[i].Ru + " — " + angle.Ru + "."));
+                        yield return (o.Id + "." + a.Id + "." + angle.Id,
+                            new Text(o.En + " of one partner " + asp.En + " the " + angle.En + " of the other.", "Синастрия. " + Capital(asp.Ru) + ": " + o.Ru + " — " + angle.Ru + "."));
                     }
                 }
             }
