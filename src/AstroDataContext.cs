@@ -387,7 +387,7 @@ namespace AstrologicalChartsPro
         /// Interpolates sidereal time in hours on a 24-hour circle. Example: 23.5 → 0.5 at part 0.5
         /// gives diff -23 → 1, and 23.5 + 0.5 = 24 → 0. A result below zero is not wrapped here.
         /// </summary>
-        float GetTimeBetween(float time1, float time2, float part)
+        internal static float GetTimeBetween(float time1, float time2, float part)
         {
             float diff = time2 - time1;
             if (diff > 12)

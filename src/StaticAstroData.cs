@@ -769,21 +769,7 @@ namespace AstrologicalChartsPro
         /// </summary>
         public static float GetTimeBetween(float time1, float time2, float part)
         {
-            float diff = time2 - time1;
-            if (diff > 12)
-            {
-                diff -= 24;
-            }
-            if (diff < -12)
-            {
-                diff += 24;
-            }
-            float ret = time1 + diff * part;
-            if (ret >= 24)
-            {
-                ret -= 24;
-            }
-            return ret;
+            return AstroDataContext.GetTimeBetween(time1, time2, part);
         }
 
         #endregion
