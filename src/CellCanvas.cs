@@ -26,9 +26,9 @@ namespace AstrologicalChartsPro
         {
             get
             {
-                var offset = (ChainPlanetView.CellSize - ChainPlanetView.ImageSize) / 2f;
-                return new Point2(ChainPlanetView.Sdvig0 + X * ChainPlanetView.CellSize + offset,
-                    ChainPlanetView.Sdvig0 + Y * ChainPlanetView.CellSize + offset);
+                Point2 c = Center;
+                var half = ChainPlanetView.ImageSize / 2f;
+                return new Point2(c.X - half, c.Y - half);
             }
         }
 

@@ -263,7 +263,7 @@ namespace AstrologicalChartsPro
 				for (int i = 0; i < 6; i++)
 				{
 					// After the node pair the cycle goes on from the planet that follows t.
-					var next = GetNextPlanet(z.PlanetEnum == Planet.NodeDownTrue ? SkyInstance.ListSkyInst[(int)t + 1] : z);
+					var next = GetNextPlanet(z.PlanetEnum == Planet.NodeDownTrue ? SkyInstance.DictInst[t] : z);
 					dt = dt.AddDays(z.FirdarLength * days);
 					listTemp.Add(new FirdarItem(next, dt, true));
 					z = next;

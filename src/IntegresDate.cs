@@ -295,7 +295,7 @@ namespace AstrologicalChartsPro
 
 		/// <summary>
 		/// Cached after the first build. The branch order is sign, then aspect, then eclipse, then
-		/// lunar day, then phase. ListSkyInst starts with Earth, so the Moon is at (int)Planet.Moon + 1.
+		/// lunar day, then phase.
 		/// </summary>
 		public override string Title
 		{
@@ -317,7 +317,7 @@ namespace AstrologicalChartsPro
 								}
 								else
 								{
-									title = SkyInstance.ListSkyInst[(int)Planet.Moon + 1].SkyInstanceName;
+									title = SkyInstance.DictInst[Planet.Moon].SkyInstanceName;
 									if (Number == 0)
 										title = nov + title;
 									if (Number == 180)
@@ -330,12 +330,12 @@ namespace AstrologicalChartsPro
 						else
 						{
 							// An aspect entry always names the Moon as the first body.
-							title = aspect.NameFull + " " + SkyInstance.ListSkyInst[(int)Planet.Moon + 1].SkyInstanceName + " - " + planet.SkyInstanceName;
+							title = aspect.NameFull + " " + SkyInstance.DictInst[Planet.Moon].SkyInstanceName + " - " + planet.SkyInstanceName;
 						}
 					}
 					else
 					{
-						title = SkyInstance.ListSkyInst[(int)Planet.Moon + 1].SkyInstanceName + Zodiac.Inv + zodiak.NameShow;
+						title = SkyInstance.DictInst[Planet.Moon].SkyInstanceName + Zodiac.Inv + zodiak.NameShow;
 					}
 				}
 				return title;
