@@ -192,10 +192,10 @@ namespace StandIn
         /// <summary>Chooses row n of a list (item click) or a spinner (item selected), or drags a seek bar to n.</summary>
         public string Pick(string id, int n)
         {
-            if (Find(id) is SeekBar bar)
+            var found = Find(id);
+            if (found is SeekBar bar)
                 return Do(() => bar.Progress = n);
-            var view = Find(id) as AdapterView;
-            if (view == null)
+            if (!(found is AdapterView view))
                 return Say("no list or spinner " + id + " on the screen");
             var count = view.RowAdapter?.Count ?? 0;
             if (n < 0 || n >= count)
@@ -311,11 +311,6 @@ namespace StandIn
             var list = Views().OfType<ListView>().FirstOrDefault(l => l.Visibility == ViewStates.Visible);
             if (list == null)
                 return Say("no list in this dialog");
-            return PickList(list, n);
-        }
-
-        string PickList(ListView list, int n)
-        {
             if (n < 0 || n >= (list.Adapter?.Count ?? 0))
                 return Say("no row " + n);
             return Do(() => list.PerformItemClick(RowView(list, n), n));

@@ -39,7 +39,7 @@ namespace StandIn
                     if (d.Message != null)
                         Line(1, "message" + Quote(d.Message));
                     if (d is DatePickerDialog dp)
-                        Line(1, "date " + dp.DatePicker.Year + "-" + (dp.DatePicker.Month + 1) + "-" + dp.DatePicker.DayOfMonth);
+                        Line(1, Shows(dp.DatePicker).TrimStart());
                     else if (d.ContentView != null)
                         View(d.ContentView, 1);
                     if (d is AlertDialog alert && alert.ButtonTexts.Any(b => b != null))
@@ -161,9 +161,8 @@ namespace StandIn
                 Host.Print("exception: " + e);
                 return "drawing failed";
             }
-            var bitmaps = canvas.Drawn.Where(d => d.StartsWith("bitmap ")).Select(d => d.Substring(7)).ToList();
-            var texts = canvas.Drawn.Where(d => d.StartsWith("text ")).Select(d => Quote(d.Substring(5)).TrimStart()).ToList();
-            return "drew: bitmaps " + (bitmaps.Count == 0 ? "none" : string.Join(" ", bitmaps)) + "; texts " + (texts.Count == 0 ? "none" : string.Join(" ", texts));
+            var texts = canvas.Texts.Select(t => Quote(t).TrimStart()).ToList();
+            return "drew: bitmaps " + (canvas.Bitmaps.Count == 0 ? "none" : string.Join(" ", canvas.Bitmaps)) + "; texts " + (texts.Count == 0 ? "none" : string.Join(" ", texts));
         }
 
         /// <summary>The rows of a list or spinner as its adapter's GetView made them.</summary>

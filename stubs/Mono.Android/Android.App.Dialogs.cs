@@ -187,7 +187,7 @@ namespace Android.App
         }
     }
 
-    public class DialogFragment : Fragment, IDialogInterfaceOnCancelListener, IDialogInterfaceOnDismissListener
+    public class DialogFragment : Fragment
     {
         bool dismissed;
 

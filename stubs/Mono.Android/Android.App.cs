@@ -1,5 +1,5 @@
 // Stand-in for Android: the Android.App activities, fragments, action bar and system services
-// that the app uses. The host (Android.Runtime.Host) runs their lifecycle.
+// that the app uses. The host (Android.Host) runs their lifecycle.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -22,13 +22,13 @@ namespace Android.App
         public ScreenOrientation ScreenOrientation { get; set; }
     }
 
-    public class Application : ContextWrapper
+    public class Application : Context
     {
         /// <summary>The application context of the running app.</summary>
         public static Context Context => Host.App;
     }
 
-    public class Activity : ContextThemeWrapper
+    public class Activity : Context
     {
         ActionBar actionBar;
         FragmentManager fragmentManager;
@@ -51,6 +51,10 @@ namespace Android.App
         public MenuInflater MenuInflater => new MenuInflater(this);
 
         public Window Window => window ??= new Window();
+
+        public void SetTheme(int resid)
+        {
+        }
 
         public void SetContentView(int layoutResID)
         {
@@ -254,7 +258,7 @@ namespace Android.App
             CustomView = view;
         }
 
-        public Tab NewTab() => new Tab(this);
+        public Tab NewTab() => new Tab();
 
         /// <summary>The first tab added is selected, as on Android.</summary>
         public void AddTab(Tab tab)
@@ -279,11 +283,8 @@ namespace Android.App
 
         public class Tab : Java.Lang.Object
         {
-            internal readonly ActionBar Bar;
-
-            internal Tab(ActionBar bar)
+            internal Tab()
             {
-                Bar = bar;
             }
 
             public int Position { get; internal set; } = -1;

@@ -40,17 +40,16 @@ namespace Android.Content
         public ISharedPreferences GetSharedPreferences(string name, [GeneratedEnum] FileCreationMode mode) => SharedPreferences.Get(name);
     }
 
-    public class ContextWrapper : Context
-    {
-    }
-
     public enum FileCreationMode
     {
         Private = 0
     }
 
-    public abstract class ContentResolver : Java.Lang.Object
+    public sealed class ContentResolver : Java.Lang.Object
     {
+        internal ContentResolver()
+        {
+        }
     }
 
     public class Intent : Java.Lang.Object
@@ -138,8 +137,7 @@ namespace Android.Content
             if (Type != null)
                 parts.Add("type " + Type);
             foreach (var e in Extras)
-                parts.Add(e.Key + "=" + (e.Value is string[] a ? "[" + string.Join(", ", a) : e.Value is Intent ? "{" + e.Value : e.Value) +
-                    (e.Value is string[] ? "]" : e.Value is Intent ? "}" : ""));
+                parts.Add(e.Key + "=" + e.Value switch { string[] a => "[" + string.Join(", ", a) + "]", Intent i => "{" + i + "}", var v => v });
             return string.Join(" ", parts);
         }
     }
@@ -162,7 +160,7 @@ namespace Android.Content
         public static ClipData NewPlainText(string label, string text) => new ClipData { Text = text };
     }
 
-    public class ClipboardManager : Android.Text.ClipboardManager
+    public class ClipboardManager : Java.Lang.Object
     {
         ClipData primaryClip;
 
@@ -179,16 +177,6 @@ namespace Android.Content
 
     public interface IDialogInterface : IJavaObject
     {
-    }
-
-    public interface IDialogInterfaceOnCancelListener : IJavaObject
-    {
-        void OnCancel(IDialogInterface dialog);
-    }
-
-    public interface IDialogInterfaceOnDismissListener : IJavaObject
-    {
-        void OnDismiss(IDialogInterface dialog);
     }
 
     public class DialogClickEventArgs : EventArgs

@@ -44,11 +44,7 @@ namespace Android.Graphics.Drawables.Shapes
     {
     }
 
-    public class RectShape : Shape
-    {
-    }
-
-    public class OvalShape : RectShape
+    public class OvalShape : Shape
     {
     }
 }

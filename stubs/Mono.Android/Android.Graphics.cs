@@ -131,11 +131,11 @@ namespace Android.Graphics
     /// <summary>Records what is drawn on it: the texts and the bitmaps (by resource name).</summary>
     public class Canvas : Java.Lang.Object
     {
-        internal readonly List<string> Drawn = new List<string>();
+        internal readonly List<string> Texts = new List<string>(), Bitmaps = new List<string>();
 
-        public void DrawText(string text, float x, float y, Paint paint) => Drawn.Add("text " + text);
+        public void DrawText(string text, float x, float y, Paint paint) => Texts.Add(text);
 
-        public void DrawBitmap(Bitmap bitmap, float left, float top, Paint paint) => Drawn.Add("bitmap " + (bitmap.Name ?? "?"));
+        public void DrawBitmap(Bitmap bitmap, float left, float top, Paint paint) => Bitmaps.Add(bitmap.Name ?? "?");
 
         public void DrawLine(float startX, float startY, float stopX, float stopY, Paint paint)
         {
@@ -213,21 +213,17 @@ namespace Android.Graphics
 
         public float TextSize { get; set; } = 12;
 
-        internal Style PaintStyle = Style.Fill;
+        public void SetStyle(Style style)
+        {
+        }
 
-        internal PathEffect PathEffect;
-
-        public void SetStyle(Style style) => PaintStyle = style;
-
-        public PathEffect SetPathEffect(PathEffect effect) => PathEffect = effect;
+        public PathEffect SetPathEffect(PathEffect effect) => effect;
 
         public void Set(Paint src)
         {
             StrokeWidth = src.StrokeWidth;
             Color = src.Color;
             TextSize = src.TextSize;
-            PaintStyle = src.PaintStyle;
-            PathEffect = src.PathEffect;
         }
 
         public sealed class Style : Java.Lang.Object

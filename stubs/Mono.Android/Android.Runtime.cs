@@ -5,20 +5,11 @@ namespace Android.Runtime
 {
     public interface IJavaObject : IDisposable
     {
-        IntPtr Handle { get; }
     }
 
     /// <summary>Marks an int parameter that Java declares as an enum; no effect here.</summary>
     [AttributeUsage(AttributeTargets.Parameter | AttributeTargets.ReturnValue | AttributeTargets.Property | AttributeTargets.Field)]
     public sealed class GeneratedEnumAttribute : Attribute
-    {
-    }
-}
-
-namespace Xamarin.Android
-{
-    // Imported by the app, no member used.
-    internal static class Placeholder
     {
     }
 }

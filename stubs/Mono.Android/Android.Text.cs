@@ -4,10 +4,6 @@ using Android.Runtime;
 
 namespace Android.Text
 {
-    public abstract class ClipboardManager : Java.Lang.Object
-    {
-    }
-
     [Flags]
     public enum SpanTypes
     {

@@ -25,40 +25,21 @@ namespace Android.Util
 
     public class SparseBooleanArray : Java.Lang.Object
     {
-        readonly SortedDictionary<int, bool> values = new SortedDictionary<int, bool>();
-        readonly List<int> keys = new List<int>();
+        readonly SortedList<int, bool> values = new SortedList<int, bool>();
 
         public int Size() => values.Count;
 
-        public int KeyAt(int index) => keys[index];
+        public int KeyAt(int index) => values.Keys[index];
 
-        public bool ValueAt(int index) => values[keys[index]];
+        public bool ValueAt(int index) => values.Values[index];
 
         public bool Get(int key) => values.TryGetValue(key, out bool v) && v;
 
-        public void Put(int key, bool value)
-        {
-            values[key] = value;
-            Sync();
-        }
+        public void Put(int key, bool value) => values[key] = value;
 
-        public void Delete(int key)
-        {
-            values.Remove(key);
-            Sync();
-        }
+        public void Delete(int key) => values.Remove(key);
 
-        public void Clear()
-        {
-            values.Clear();
-            Sync();
-        }
-
-        void Sync()
-        {
-            keys.Clear();
-            keys.AddRange(values.Keys);
-        }
+        public void Clear() => values.Clear();
     }
 
     public enum ComplexUnitType

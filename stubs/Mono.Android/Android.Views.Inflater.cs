@@ -76,13 +76,8 @@ namespace Android.Views
             var name = Attr(e, "name") ?? (string)e.Attribute("class");
             var type = Host.AppAssembly.GetTypes().First(t => string.Equals(t.FullName, name, StringComparison.OrdinalIgnoreCase));
             var fragment = (Fragment)Activator.CreateInstance(type);
-            var activity = (Activity)context;
             var frame = new FrameLayout(context) { TypeName = "fragment" };
-            fragment.Activity = activity;
-            fragment.OnCreate(null);
-            fragment.View = fragment.OnCreateView(activity.LayoutInflater, frame, null);
-            if (fragment.View != null)
-                frame.AddView(fragment.View);
+            Host.CreateFragmentView((Activity)context, frame, fragment);
             Host.Post(fragment.OnStart);
             return frame;
         }

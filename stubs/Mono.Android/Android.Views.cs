@@ -12,13 +12,6 @@ using Android.Util;
 
 namespace Android.Views
 {
-    public class ContextThemeWrapper : ContextWrapper
-    {
-        public void SetTheme(int resid)
-        {
-        }
-    }
-
     public class View : Java.Lang.Object
     {
         internal ViewGroup ParentView;
@@ -114,17 +107,15 @@ namespace Android.Views
 
         public virtual void Draw(Canvas canvas) => OnDraw(canvas);
 
-        /// <summary>A tap: touch down and up, then a click unless a touch handler consumed it; a view that takes no clicks (no listener, not a button or field) leaves the tap to its parent.</summary>
+        /// <summary>A tap: touch down and up to a touch handler, which consumes it (the app's handlers leave Handled true, as Xamarin sets it);
+        /// else a click; a view that takes no clicks (no listener, not a button or field) leaves the tap to its parent.</summary>
         internal virtual void PerformTap()
         {
             if (Touch != null)
             {
-                var down = new TouchEventArgs(true, new MotionEvent(MotionEventActions.Down));
-                Touch(this, down);
-                var up = new TouchEventArgs(true, new MotionEvent(MotionEventActions.Up));
-                Touch(this, up);
-                if (down.Handled || up.Handled)
-                    return;
+                Touch(this, new TouchEventArgs(new MotionEvent(MotionEventActions.Down)));
+                Touch(this, new TouchEventArgs(new MotionEvent(MotionEventActions.Up)));
+                return;
             }
             if (click == null && LongClick == null && !(this is Android.Widget.Button || this is Android.Widget.ImageButton || this is Android.Widget.EditText) && ParentView != null)
                 ParentView.PerformTap();
@@ -151,13 +142,10 @@ namespace Android.Views
 
         public class TouchEventArgs : EventArgs
         {
-            internal TouchEventArgs(bool handled, MotionEvent e)
+            internal TouchEventArgs(MotionEvent e)
             {
-                Handled = handled;
                 Event = e;
             }
-
-            public bool Handled { get; set; }
 
             public MotionEvent Event { get; }
         }
@@ -262,11 +250,13 @@ namespace Android.Views
 
     public class Window : Java.Lang.Object
     {
-        internal WindowManagerFlags Flags;
+        public void AddFlags([GeneratedEnum] WindowManagerFlags flags)
+        {
+        }
 
-        public void AddFlags([GeneratedEnum] WindowManagerFlags flags) => Flags |= flags;
-
-        public void SetFlags([GeneratedEnum] WindowManagerFlags flags, [GeneratedEnum] WindowManagerFlags mask) => Flags = (Flags & ~mask) | (flags & mask);
+        public void SetFlags([GeneratedEnum] WindowManagerFlags flags, [GeneratedEnum] WindowManagerFlags mask)
+        {
+        }
 
         public void SetSoftInputMode([GeneratedEnum] SoftInput mode)
         {

@@ -115,8 +115,6 @@ namespace Android.Widget
 
         internal abstract IAdapter RowAdapter { get; }
 
-        internal bool HasItemClick => ItemClick != null;
-
         internal virtual void PerformItemClick(View row, int position) =>
             ItemClick?.Invoke(this, new ItemClickEventArgs(position));
 

@@ -40,11 +40,11 @@ namespace Android.Widget
 
         public GravityFlags Gravity { get; set; }
 
-        internal Color? TextColor;
-
         public event EventHandler<TextChangedEventArgs> TextChanged;
 
-        public void SetTextColor(Color color) => TextColor = color;
+        public void SetTextColor(Color color)
+        {
+        }
 
         public void SetTextSize([GeneratedEnum] ComplexUnitType unit, float size)
         {
@@ -260,14 +260,7 @@ namespace Android.Widget
         }
     }
 
-    public abstract class AbsSeekBar : ProgressBar
-    {
-        protected AbsSeekBar(Context context) : base(context)
-        {
-        }
-    }
-
-    public class SeekBar : AbsSeekBar
+    public class SeekBar : ProgressBar
     {
         public SeekBar(Context context) : base(context)
         {
@@ -344,8 +337,6 @@ namespace Android.Widget
         {
         }
 
-        internal bool Is24Hour;
-
         public Java.Lang.Integer CurrentHour
         {
             get => new Java.Lang.Integer(hour);
@@ -358,7 +349,9 @@ namespace Android.Widget
             set => Set(hour, (int)value);
         }
 
-        public void SetIs24HourView(Java.Lang.Boolean is24HourView) => Is24Hour = is24HourView.Value;
+        public void SetIs24HourView(Java.Lang.Boolean is24HourView)
+        {
+        }
 
         public event EventHandler<TimeChangedEventArgs> TimeChanged;
 

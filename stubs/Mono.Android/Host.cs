@@ -30,7 +30,7 @@ namespace Android
         internal static Context App;
         internal static readonly Resources Resources = new Resources();
         internal static readonly AssetManager Assets = new AssetManager();
-        internal static readonly ContentResolver ContentResolver = new Resolver();
+        internal static readonly ContentResolver ContentResolver = new ContentResolver();
 
         /// <summary>The windows from bottom to top: activities, and the dialogs and popup menus shown over them.</summary>
         internal static readonly List<object> Windows = new List<object>();
@@ -192,13 +192,18 @@ namespace Android
             var container = activity.FindViewById<ViewGroup>(containerId)
                 ?? throw new Java.Lang.IllegalArgumentException("No view found for id " + ResourceName(containerId) + " for fragment " + fragment.GetType().Name);
             container.RemoveAllViews();
+            CreateFragmentView(activity, container, fragment);
+            fragment.OnStart();
+        }
+
+        /// <summary>Creates a fragment of the activity (OnCreate, OnCreateView) and adds its view to the container.</summary>
+        internal static void CreateFragmentView(Activity activity, ViewGroup container, Fragment fragment)
+        {
             fragment.Activity = activity;
             fragment.OnCreate(null);
-            var view = fragment.OnCreateView(activity.LayoutInflater, container, null);
-            fragment.View = view;
-            if (view != null)
-                container.AddView(view);
-            fragment.OnStart();
+            fragment.View = fragment.OnCreateView(activity.LayoutInflater, container, null);
+            if (fragment.View != null)
+                container.AddView(fragment.View);
         }
 
         /// <summary>The root views of a window: an activity's content and action bar view, a dialog's title and content.</summary>
@@ -255,10 +260,6 @@ namespace Android
             var receiver = (BroadcastReceiver)Activator.CreateInstance(next.Operation.Intent.Component);
             receiver.OnReceive(App, next.Operation.Intent);
             return next;
-        }
-
-        sealed class Resolver : ContentResolver
-        {
         }
 
         // ---- resources ----
@@ -440,8 +441,6 @@ namespace Android
         readonly SemaphoreSlim signal = new SemaphoreSlim(0);
         int outstanding;
 
-        internal Action<Exception> OnError = e => Host.Print("exception: " + e);
-
         public override void Post(SendOrPostCallback d, object state)
         {
             lock (queue)
@@ -482,7 +481,7 @@ namespace Android
             }
             catch (Exception e) when (!Host.Killed)
             {
-                OnError(e is TargetInvocationException t && t.InnerException != null ? t.InnerException : e);
+                Host.Print("exception: " + (e is TargetInvocationException t && t.InnerException != null ? t.InnerException : e));
             }
             catch (Exception) when (Host.Killed)
             {

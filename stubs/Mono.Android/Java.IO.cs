@@ -51,22 +51,7 @@ namespace Java.IO
         }
     }
 
-    public abstract class OutputStream : Java.Lang.Object, IDisposable
-    {
-        public abstract void Write(byte[] buffer);
-
-        public virtual void Flush()
-        {
-        }
-
-        public virtual void Close()
-        {
-        }
-
-        void IDisposable.Dispose() => Close();
-    }
-
-    public class FileOutputStream : OutputStream
+    public class FileOutputStream : Java.Lang.Object, IDisposable
     {
         readonly FileStream stream;
 
@@ -82,11 +67,13 @@ namespace Java.IO
             }
         }
 
-        public override void Write(byte[] buffer) => stream.Write(buffer, 0, buffer.Length);
+        public void Write(byte[] buffer) => stream.Write(buffer, 0, buffer.Length);
 
-        public override void Flush() => stream.Flush();
+        public void Flush() => stream.Flush();
 
-        public override void Close() => stream.Dispose();
+        public void Close() => stream.Dispose();
+
+        void IDisposable.Dispose() => Close();
     }
 
     public class FileNotFoundException : IOException

@@ -7,14 +7,7 @@ namespace Java.Lang
     /// <summary>Root of the Java-bound classes; here a plain managed class.</summary>
     public class Object : IJavaObject, IDisposable
     {
-        public IntPtr Handle => IntPtr.Zero;
-
         public void Dispose()
-        {
-            Dispose(true);
-        }
-
-        protected virtual void Dispose(bool disposing)
         {
         }
 
@@ -43,16 +36,7 @@ namespace Java.Lang
 
     public sealed class Boolean : Object
     {
-        internal readonly bool Value;
-
-        public Boolean(bool value)
-        {
-            Value = value;
-        }
-
-        public override string ToString() => Value ? "true" : "false";
-
-        public static explicit operator Boolean(bool value) => new Boolean(value);
+        public static explicit operator Boolean(bool value) => new Boolean();
     }
 
     public class IllegalArgumentException : System.Exception

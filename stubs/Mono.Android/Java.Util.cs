@@ -1,4 +1,4 @@
-// Stand-in for Android: the Java.Util, Java.Net and Java.Security types of Mono.Android that the app names.
+// Stand-in for Android: the Java.Util types of Mono.Android that the app names.
 using System.Globalization;
 
 namespace Java.Util
@@ -12,31 +12,10 @@ namespace Java.Util
         public Locale(string language, string country)
         {
             Language = language;
-            Country = country;
         }
 
-        public string Language { get; }
-
-        public string Country { get; }
+        internal string Language { get; }
 
         public static Locale Default { get; set; } = new Locale(CultureInfo.CurrentCulture.TwoLetterISOLanguageName, "");
-
-        public override string ToString() => string.IsNullOrEmpty(Country) ? Language : Language + "_" + Country;
-    }
-}
-
-namespace Java.Net
-{
-    // Imported by the app, no member used.
-    internal static class Placeholder
-    {
-    }
-}
-
-namespace Java.Security
-{
-    // Imported by the app, no member used.
-    internal static class Placeholder
-    {
     }
 }

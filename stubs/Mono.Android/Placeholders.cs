@@ -41,3 +41,24 @@ namespace Android.Service.Wallpaper
     {
     }
 }
+
+namespace Java.Net
+{
+    internal static class Placeholder
+    {
+    }
+}
+
+namespace Java.Security
+{
+    internal static class Placeholder
+    {
+    }
+}
+
+namespace Xamarin.Android
+{
+    internal static class Placeholder
+    {
+    }
+}
