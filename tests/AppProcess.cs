@@ -31,13 +31,9 @@ namespace AstrologicalChartsPro.Tests
             var type = context.LoadFromAssemblyPath(Path.Combine(bin, "Device.dll")).GetType("StandIn.Device");
             run = type.GetMethod("Run");
             device = Activator.CreateInstance(type, tablet, DataDir, null);
-            Started = Transcript;
         }
 
         public string DataDir { get; }
-
-        /// <summary>What the device printed while the app started.</summary>
-        public string Started { get; }
 
         /// <summary>Everything the device printed so far.</summary>
         public string Transcript => (string)device.GetType().GetProperty("Transcript").GetValue(device);

@@ -48,22 +48,5 @@ namespace AstrologicalChartsPro.Tests
                 adc.SetTropical();
             }
         }
-
-        [Fact]
-        public void NatalChartPutsSunMoonAndAscendantWhereTheEphemerisDoes()
-        {
-            StaticAstroData.InitializeAstro();
-            // 1990-07-15 08:30 at GMT-4 in New York (40.7143 N, 74.0064 W) is 12:30 UT; the Swiss Ephemeris gives
-            // Sun 112.766, Moon 23.550 and a Placidus Ascendant of 145.742 there.
-            StaticAstroData.SetNatal1(new Natal { Name = "Test", DateTimeValue = new DateTime(1990, 7, 15, 8, 30, 0), GmtValue = -4, CityId = 45500 });
-            var eph = StaticAstroData.Adc.SelectEphemeridesMidle(StaticAstroData.PeopleBirthday, StaticAstroData.PeopleGmt);
-            StaticAstroData.InitHouses((int)HouseSystem.Placidusa);
-            StaticAstroData.Hb.TangLat = StaticAstroData.PeopleLat;
-            StaticAstroData.Hb.LngHours = StaticAstroData.PeopleLng;
-            StaticAstroData.Hb.SetHousesFrom(eph);
-            Assert.Equal(112.77, eph.Sun, 1);
-            Assert.Equal(23.55, eph.Moon, 1);
-            Assert.Equal(145.74, StaticAstroData.Hb.HousesGroup.Asc, 1);
-        }
     }
 }

@@ -1,8 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Text.RegularExpressions;
 using Xunit;
+using static AstrologicalChartsPro.Tests.Shown;
 
 namespace AstrologicalChartsPro.Tests
 {
@@ -15,9 +15,6 @@ namespace AstrologicalChartsPro.Tests
     {
         // Rows of the country spinner (sorted by name) and the time-zone spinners (sorted by zone name).
         const int Britain = 19, Emirates = 148, States = 149, Tokyo = 279;
-
-        static string Line(string screen, string id) =>
-            screen.Split('\n').FirstOrDefault(l => l.TrimStart().StartsWith(id + " ")) ?? "";
 
         [Fact]
         public void CurrentMomentAndPlaceRedrawTheChartAndStayAfterRestart()
@@ -118,9 +115,11 @@ namespace AstrologicalChartsPro.Tests
                 Assert.Contains("imgNatalPhoto ImageView image face.png.png", form);
                 Assert.Contains("\"Ann Test\" | image face.png.png", app.Run("tap buttonSave", "screen"));
                 string main = app.Run("menu home", "screen");
-                // 1990-07-15 12:30 UT in New York: Sun 112.77 (Cancer 22°45'), Placidus Ascendant 145.74 (Leo 25°44').
+                // 1990-07-15 12:30 UT in New York: Sun 112.77 (Cancer 22°45'), Placidus Ascendant 145.74 (Leo 25°44'), Moon
+                // 23.55 (the app's line between the day's rows gives Aries 23°34').
                 Assert.Contains("Ann Test Sun 07/15/1990 08:30 GMT-4:00", Line(main, "tvNameDate1"));
                 Assert.Contains("image cncSym | image Sun | \"22°45'\"", main);
+                Assert.Contains("image ariSym | image Moon | \"23°34'\"", main);
                 Assert.Contains("image leoSym | \"I\" | \"25°44'\"", main);
             }
         }

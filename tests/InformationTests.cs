@@ -1,5 +1,6 @@
 using System.Linq;
 using Xunit;
+using static AstrologicalChartsPro.Tests.Shown;
 
 namespace AstrologicalChartsPro.Tests
 {
@@ -11,20 +12,6 @@ namespace AstrologicalChartsPro.Tests
     /// </summary>
     public class InformationTests
     {
-        static string Line(string screen, string id) =>
-            screen.Split('\n').FirstOrDefault(l => l.TrimStart().StartsWith(id + " ")) ?? "";
-
-        static string Row(string screen, string text) =>
-            screen.Split('\n').FirstOrDefault(l => l.Contains(text)) ?? "";
-
-        /// <summary>The first sample chart as Natal 1, chart type 0 (the natal screen saves on Home).</summary>
-        static AppProcess Natal(bool tablet = false, string dataDir = null)
-        {
-            var app = new AppProcess(tablet, dataDir);
-            app.Run("tap ibNatal", "menu home");
-            return app;
-        }
-
         [Fact]
         public void InfoTabsShowObjectsAspectDatesAndHouseLordsOfTheChart()
         {

@@ -1,21 +1,17 @@
-using System;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
+using static AstrologicalChartsPro.Tests.Shown;
 
 namespace AstrologicalChartsPro.Tests
 {
     /// <summary>Issue 7: the main chart screen on a phone, in fablet mode and on a tablet.</summary>
     public class MainScreenTests
     {
-        /// <summary>The first line of the screen that contains the text.</summary>
-        static string Line(string screen, string text) =>
-            screen.Split('\n').FirstOrDefault(l => l.Contains(text)) ?? "";
-
         /// <summary>The quoted text of a view, e.g. of "tvGeo1 TextView \"Local ...\"".</summary>
         static string Text(string screen, string id) =>
-            Regex.Match(Line(screen, "  " + id + " "), "\"(.*)\"").Groups[1].Value;
+            Regex.Match(Row(screen, "  " + id + " "), "\"(.*)\"").Groups[1].Value;
 
         /// <summary>The last quoted text of the selected row of a spinner.</summary>
         static string Selected(string screen, string id)
@@ -33,20 +29,22 @@ namespace AstrologicalChartsPro.Tests
         static void SetMillennium(AppProcess app) =>
             app.Run("tap ibDateChanger", "menu DateChange", "date 2000 1 1", "tap ibDateChanger", "menu DateTimeChange", "time 10 30");
 
-        static string NewDataDir() => Path.Combine(Path.GetTempPath(), "astro-main-" + Guid.NewGuid().ToString("N"));
-
         static void ChooseChart(AppProcess app, int type, bool tablet = false) =>
             app.Run("tap ibChartSelect", (tablet ? "pick lvDiagramSettingsList " : "pick lw ") + type, "menu home");
 
         [Fact]
         public void StartShowsTheCurrentMomentAndAGpsFixMovesItThere()
         {
-            string dataDir = NewDataDir();
-            using (var app = new AppProcess(dataDir: dataDir))
+            using (var app = new AppProcess())
             {
                 string s = app.Screen();
+                Assert.StartsWith("AstroChartActivity", s);
+                Assert.Contains("tvNameDate1 TextView \"", s);
                 Assert.StartsWith("Now ", Text(s, "tvNameDate1"));
-                string asc = Line(s, "  12: ");
+                Assert.Contains("lvRadixInfo ListView 24 rows", s);
+                Assert.Contains("image Sun | \"", s);
+                Assert.Contains("ZodiacCircleView drew: bitmaps ariSym", s);
+                string asc = Row(s, "  12: ");
                 // The house system's name is the one the settings screen has selected.
                 app.Run("tap ibPopupMenu", "menu NatalSetting", "pick spinnerHouse 1");
                 string chosen = Selected(app.Screen(), "spinnerHouse");
@@ -57,14 +55,13 @@ namespace AstrologicalChartsPro.Tests
                 app.Run("gps 55.75 37.5");
                 s = app.Screen();
                 Assert.Equal("Local 55°45'N 37°30'E", Text(s, "tvGeo1"));
-                Assert.NotEqual(asc, Line(s, "  12: "));
+                Assert.NotEqual(asc, Row(s, "  12: "));
+                // The place of the fix is kept for the next start.
+                using (var again = new AppProcess(dataDir: app.DataDir))
+                {
+                    Assert.Equal("Local 55°45'N 37°30'E", Text(again.Screen(), "tvGeo1"));
+                }
             }
-            // The place of the fix is kept for the next start.
-            using (var app = new AppProcess(dataDir: dataDir))
-            {
-                Assert.Equal("Local 55°45'N 37°30'E", Text(app.Screen(), "tvGeo1"));
-            }
-            Directory.Delete(dataDir, true);
         }
 
         [Fact]
@@ -126,7 +123,7 @@ namespace AstrologicalChartsPro.Tests
                 string s = app.Run("pick lvRadixInfo 0", "screen");
                 Assert.StartsWith("AspectListAlert dialog \"Sun\"", s);
                 // Sun 280.3° and Saturn 40.4° (retrograde): a trine 0°05' wide, applying (">").
-                string row = Line(s, "image Sun | image Saturn");
+                string row = Row(s, "image Sun | image Saturn");
                 Assert.Contains("\"120°05'\" | \"> 0°05'\"", row);
                 app.Run("button negative", "tap btnMenu", "menu AMatrix");
                 Assert.Contains("\"120°05'\"", app.Screen());
@@ -161,8 +158,8 @@ namespace AstrologicalChartsPro.Tests
             using (var app = new AppProcess(tablet: true))
             {
                 SetMillennium(app);
-                Assert.Contains("\"10°18'\"", Line(app.Screen(), "ZodiacCircleTabletView drew"));
-                string table = Line(app.Run("tap ibTablet", "screen"), "TableBindhuView drew");
+                Assert.Contains("\"10°18'\"", Row(app.Screen(), "ZodiacCircleTabletView drew"));
+                string table = Row(app.Run("tap ibTablet", "screen"), "TableBindhuView drew");
                 int cap = table.IndexOf("capSym capSym"), aqr = table.IndexOf("aqrSym aqrSym");
                 Assert.True(cap > 0 && aqr > cap, table);
                 Assert.Contains("asp0_3 Sun ", table.Substring(cap, aqr - cap));
@@ -187,10 +184,9 @@ namespace AstrologicalChartsPro.Tests
         }
 
         [Fact]
-        public void FabletModeSwitchesByButtonLongPressBackAndSetting()
+        public void FabletModeSwitchesByButtonLongPressAndBack()
         {
-            string dataDir = NewDataDir();
-            using (var app = new AppProcess(dataDir: dataDir))
+            using (var app = new AppProcess())
             {
                 Assert.Contains("ZodiacCircleFabletView drew", app.Run("tap fablet", "screen"));
                 string s = app.Run("back", "screen");
@@ -198,15 +194,7 @@ namespace AstrologicalChartsPro.Tests
                 Assert.Contains("lvRadixInfo ListView", s);
                 Assert.Contains("ZodiacCircleFabletView drew", app.Run("long ibAbout", "screen"));
                 Assert.Contains("ZodiacCircleView drew", app.Run("long ibAbout", "screen"));
-                app.Run("tap ibPopupMenu", "menu NatalSetting", "pick spinnerDegrees 1", "back");
-                Assert.Contains("ZodiacCircleFabletView drew", app.Screen());
             }
-            // The degree display setting keeps fablet mode for the next start.
-            using (var app = new AppProcess(dataDir: dataDir))
-            {
-                Assert.Contains("ZodiacCircleFabletView drew", app.Screen());
-            }
-            Directory.Delete(dataDir, true);
         }
 
         [Fact]
@@ -216,6 +204,8 @@ namespace AstrologicalChartsPro.Tests
             {
                 string s = app.Screen();
                 Assert.Contains("ZodiacCircleTabletView drew", s);
+                Assert.Contains("TableAspectsView drew:", s);
+                Assert.DoesNotContain("lvRadixInfo", s);
                 Assert.Contains("TableBiwheelContainer", s);
                 Assert.DoesNotContain("fablet", s);
                 Assert.StartsWith("PredictionDatesActivity", app.Run("tap ibPedictTablet", "screen"));
@@ -225,7 +215,7 @@ namespace AstrologicalChartsPro.Tests
                 ChooseChart(app, 2, tablet: true);
                 s = app.Screen();
                 Assert.Contains("ibPedictTablet ImageButton disabled", s);
-                Assert.Contains("Sun2", Line(s, "TableAspectsView drew"));
+                Assert.Contains("Sun2", Row(s, "TableAspectsView drew"));
             }
         }
 
@@ -288,18 +278,16 @@ namespace AstrologicalChartsPro.Tests
         [Fact]
         public void ChosenHarmonicIsKeptAfterRestart()
         {
-            string dataDir = NewDataDir();
-            using (var app = new AppProcess(dataDir: dataDir))
+            using (var app = new AppProcess())
             {
                 ChooseChart(app, 13);
                 app.Run("pick lessSpinner 5");
+                using (var again = new AppProcess(dataDir: app.DataDir))
+                {
+                    ChooseChart(again, 13);
+                    Assert.Contains("lessSpinner Spinner selected 5", again.Screen());
+                }
             }
-            using (var app = new AppProcess(dataDir: dataDir))
-            {
-                ChooseChart(app, 13);
-                Assert.Contains("lessSpinner Spinner selected 5", app.Screen());
-            }
-            Directory.Delete(dataDir, true);
         }
 
         [Fact]

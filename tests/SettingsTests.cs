@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
+using static AstrologicalChartsPro.Tests.Shown;
 
 namespace AstrologicalChartsPro.Tests
 {
@@ -11,27 +12,17 @@ namespace AstrologicalChartsPro.Tests
     /// </summary>
     public class SettingsTests
     {
-        static readonly string[] signs = { "ari", "tau", "gem", "cnc", "leo", "vir", "lib", "sco", "sgr", "cap", "aqr", "psc" };
-
-        /// <summary>Starts the app (again, on the same data folder when given) and shows the first stored natal.</summary>
-        static AppProcess Natal(string dataDir = null)
-        {
-            var app = new AppProcess(dataDir: dataDir);
-            app.Run("tap ibNatal", "pick lvNatals 0", "back");
-            return app;
-        }
-
         static string Setting(AppProcess app, string item) => app.Run("tap ibPopupMenu", "menu " + item, "screen");
 
-        static double Degrees(Match m) => Array.IndexOf(signs, m.Groups[1].Value) * 30 + int.Parse(m.Groups[2].Value) + int.Parse(m.Groups[3].Value) / 60.0;
+        static double Degrees(Match m) => Lng(m.Groups[1].Value, m.Groups[2].Value);
 
         /// <summary>Longitude of a body (by its icon) in the chart's list of objects.</summary>
         static double Body(string screen, string icon) =>
-            Degrees(Regex.Match(screen, "image (\\w{3})Sym \\| image " + icon + " \\| \"(\\d+)°(\\d+)'\""));
+            Degrees(Regex.Match(screen, "image (\\w{3})Sym \\| image " + icon + " \\| \"(\\d+°\\d+')\""));
 
         /// <summary>Longitude of a house cusp (I..XII) in the chart's list.</summary>
         static double Cusp(string screen, string house) =>
-            Degrees(Regex.Match(screen, "image (\\w{3})Sym \\| \"" + house + "\" \\| \"(\\d+)°(\\d+)'\""));
+            Degrees(Regex.Match(screen, "image (\\w{3})Sym \\| \"" + house + "\" \\| \"(\\d+°\\d+')\""));
 
         /// <summary>The aspect list that tapping Mars (row 4 of the chart's list) shows.</summary>
         static string MarsAspects(AppProcess app)
@@ -51,7 +42,7 @@ namespace AstrologicalChartsPro.Tests
                 Assert.NotEqual(Cusp(screen, "I") % 30, Cusp(screen, "II") % 30, 2);
                 Setting(app, "NatalSetting");
                 app.Run("pick spinnerHouse 3", "pick spinnerZod 1", "back");
-                using (var next = Natal(app.DataDir))
+                using (var next = Natal(dataDir: app.DataDir))
                 {
                     string screen2 = next.Screen();
                     Assert.Contains("tvSystem2 TextView \"Equal (Asc)\"", screen2);
@@ -113,7 +104,7 @@ namespace AstrologicalChartsPro.Tests
                 // Sextile off; trine orb 6 -> 5 for the planets, 7 -> 5 for group 1 (Sun, Moon).
                 app.Run("check aspAct1@4", "tap btn_1b2@5", "tap btn_2b2@5", "tap btn_2b2@5", "back");
                 Assert.Contains("ListView 0 rows", MarsAspects(app));
-                using (var next = Natal(app.DataDir))
+                using (var next = Natal(dataDir: app.DataDir))
                 {
                     Assert.Contains("ListView 0 rows", MarsAspects(next));
                     string settings = Setting(next, "AspectSetting");
@@ -135,7 +126,7 @@ namespace AstrologicalChartsPro.Tests
                 Setting(app, "ARulerSetting");
                 app.Run("pick spinnerPlOrbGroup@2 0", "back");
                 Assert.DoesNotContain("image Moon | image Mars", MarsAspects(app));
-                using (var next = Natal(app.DataDir))
+                using (var next = Natal(dataDir: app.DataDir))
                 {
                     Assert.DoesNotContain("image Moon | image Mars", MarsAspects(next));
                     Assert.Contains("2: image Moon | selected 0", Setting(next, "ARulerSetting"));
@@ -201,7 +192,7 @@ namespace AstrologicalChartsPro.Tests
                 // Sun (22°55' Gemini) exalted in Gemini.
                 app.Run("tab 3", "pick stateZodiacSpiner@0 3", "back");
                 Assert.Contains("image Sun | image gemSym | \"22°55'\" | \"82°55'42\"\" | \"X\" | \"   Exaltation\"", app.Run("menu 2", "screen"));
-                using (var next = Natal(app.DataDir))
+                using (var next = Natal(dataDir: app.DataDir))
                 {
                     Assert.DoesNotContain(" Pluto", next.Run("tap tvChain", "screen"));
                     next.Run("back");
@@ -219,7 +210,7 @@ namespace AstrologicalChartsPro.Tests
                 Assert.Contains("texts \"1\" \"2\"", wheel);
                 Assert.Contains("\"I house & Asc\" | chbAspectUse [ ]", Setting(app, "HouseSetting"));
                 app.Run("check chbShowHouseLines", "check chbAspectDraw@0", "back");
-                using (var next = Natal(app.DataDir))
+                using (var next = Natal(dataDir: app.DataDir))
                 {
                     string screen = next.Screen();
                     Assert.DoesNotContain("texts \"1\" \"2\"", screen);
@@ -271,7 +262,7 @@ namespace AstrologicalChartsPro.Tests
                 Setting(app, "NatalSetting");
                 Assert.Contains("process killed", app.Run("check checkBoxLanguage", "back"));
                 Assert.True(app.Killed);
-                using (var next = Natal(app.DataDir))
+                using (var next = Natal(dataDir: app.DataDir))
                 {
                     Assert.Contains("tvGeo1 TextView \"Нью-Йорк 40°42'N 74°00'W\"", next.Screen());
                     Assert.Contains("checkBoxLanguage CheckBox [x]", Setting(next, "NatalSetting"));

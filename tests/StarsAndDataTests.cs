@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
+using static AstrologicalChartsPro.Tests.Shown;
 
 namespace AstrologicalChartsPro.Tests
 {
@@ -13,26 +14,9 @@ namespace AstrologicalChartsPro.Tests
     /// </summary>
     public class StarsAndDataTests
     {
-        static readonly string[] Signs = { "ari", "tau", "gem", "cnc", "leo", "vir", "lib", "sco", "sgr", "cap", "aqr", "psc" };
         static readonly string[] Elements = { "Fire", "Earth", "Air", "Water" };
         static readonly string[] Qualities = { "Cardinal", "Fixed", "Mutable" };
         static readonly string[] Romans = { "I", "II", "III", "IV", "V", "VI", "VII", "VIII", "IX", "X", "XI", "XII" };
-
-        /// <summary>The app started on the sample natal chart (its list screen, then Back).</summary>
-        static AppProcess Natal(bool tablet = false, string dataDir = null)
-        {
-            var app = new AppProcess(tablet, dataDir);
-            app.Run("tap ibNatal", "back");
-            return app;
-        }
-
-        /// <summary>Longitude from a sign glyph name and "D°M'" (seconds if shown).</summary>
-        static double Lng(string sign, string dms)
-        {
-            var m = Regex.Match(dms, @"(\d+)°(\d+)'(?:(\d+)"")?");
-            double sec = m.Groups[3].Success ? double.Parse(m.Groups[3].Value) : 0;
-            return Array.IndexOf(Signs, sign) * 30 + int.Parse(m.Groups[1].Value) + int.Parse(m.Groups[2].Value) / 60.0 + sec / 3600;
-        }
 
         static double Deg(string dms)
         {

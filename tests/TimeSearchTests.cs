@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
 using Xunit;
+using static AstrologicalChartsPro.Tests.Shown;
 
 namespace AstrologicalChartsPro.Tests
 {
@@ -12,7 +13,6 @@ namespace AstrologicalChartsPro.Tests
     /// planetary hours, stations, firdaria and the reminders set from them.</summary>
     public class TimeSearchTests
     {
-        static readonly string[] Signs = { "ariSym", "tauSym", "gemSym", "cncSym", "leoSym", "virSym", "libSym", "scoSym", "sgrSym", "capSym", "aqrSym", "pscSym" };
         static readonly string[] Chaldean = { "Saturn", "Jupiter", "Mars", "Sun", "Venus", "Mercury", "Moon" };
 
         /// <summary>The rows ("N: ...") the screen shows for the list or spinner named so (by id, or by type when it has none).</summary>
@@ -44,7 +44,7 @@ namespace AstrologicalChartsPro.Tests
 
         static DateTime ChartDate(string screen, int chart = 1) => Date(Regex.Match(screen, "tvNameDate" + chart + " TextView \"[^\"]+").Value);
 
-        static string Sign(string row) => Regex.Match(row, @"image (\w{3}Sym)\b").Groups[1].Value;
+        static string Sign(string row) => Regex.Match(row, @"image (\w{3})Sym\b").Groups[1].Value;
 
         [Fact]
         public void PredictionGoesToTheDateOfTheTransitSunOnTheNatalSun()

@@ -22,6 +22,9 @@ namespace DataGen
 
         const int SidTime = -1, Ayanamsa = -2, Eris = -3, Avestan = -10;
 
+        /// <summary>The key column of the daily tables.</summary>
+        const string DailyKey = "DateId TEXT PRIMARY KEY";
+
         /// <summary>
         /// The columns of EphemeridesGeo after DateId with their source: a body number of the
         /// Swiss Ephemeris (0-9 Sun to Pluto, 10 mean node, 11 true node, 12 mean lunar apogee,
@@ -210,12 +213,13 @@ namespace DataGen
                 }
             });
 
+            var dates = Enumerable.Range(0, Days).Select(d => (object)DateId(First.AddDays(d))).ToArray();
             if (eph)
             {
                 using (var db = new Db(dir, "EphemeridesDataBase2"))
                 {
-                    WriteTable(db, "EphemeridesGeo", Geo.Select(g => g.Name).ToArray(), geo);
-                    WriteTable(db, "EphemeridesHelio", Helio.Select(g => g.Name).ToArray(), helio);
+                    WriteTable(db, "EphemeridesGeo", DailyKey, dates, Geo.Select(g => g.Name).ToArray(), geo);
+                    WriteTable(db, "EphemeridesHelio", DailyKey, dates, Helio.Select(g => g.Name).ToArray(), helio);
                     db.Finish();
                 }
             }
@@ -223,25 +227,28 @@ namespace DataGen
             {
                 using (var db = new Db(dir, "LatSpeedNode2"))
                 {
-                    WriteTable(db, "LatSpeed", Planets.SelectMany(p => new[] { p + "Lat", p + "Speed" }).ToArray(), latSpeed);
-                    WriteTable(db, "LatSpeedHelio", Planets.Skip(2).SelectMany(p => new[] { p + "Lat", p + "Speed" }).ToArray(), latSpeedHelio);
-                    WriteTable(db, "Nodes", Planets.Skip(2).SelectMany(p => new[] { p + "Up", p + "Down" }).ToArray(), nodes);
+                    WriteTable(db, "LatSpeed", DailyKey, dates, Planets.SelectMany(p => new[] { p + "Lat", p + "Speed" }).ToArray(), latSpeed);
+                    WriteTable(db, "LatSpeedHelio", DailyKey, dates, Planets.Skip(2).SelectMany(p => new[] { p + "Lat", p + "Speed" }).ToArray(), latSpeedHelio);
+                    WriteTable(db, "Nodes", DailyKey, dates, Planets.Skip(2).SelectMany(p => new[] { p + "Up", p + "Down" }).ToArray(), nodes);
                     db.Finish();
                 }
             }
         }
 
-        /// <summary>One row a day: DateId, then the day's values of the columns.</summary>
-        static void WriteTable(Db db, string table, string[] columns, float[] values)
+        /// <summary>
+        /// One row a key, in the order given: the key column (its definition), then that row's values
+        /// of the columns.
+        /// </summary>
+        static void WriteTable(Db db, string table, string key, object[] keys, string[] columns, float[] values)
         {
-            var insert = db.Table(table, columns.Select(c => c + " REAL").Prepend("DateId TEXT PRIMARY KEY").ToArray());
+            var insert = db.Table(table, columns.Select(c => c + " REAL").Prepend(key).ToArray());
             var row = new object[columns.Length + 1];
-            for (int d = 0; d < Days; d++)
+            for (int k = 0; k < keys.Length; k++)
             {
-                row[0] = DateId(First.AddDays(d));
+                row[0] = keys[k];
                 for (int c = 0; c < columns.Length; c++)
                 {
-                    row[c + 1] = (double)values[d * columns.Length + c];
+                    row[c + 1] = (double)values[k * columns.Length + c];
                 }
                 Db.Row(insert, row);
             }
@@ -281,18 +288,8 @@ namespace DataGen
                     var name = Regex.Replace(Stars[s], "(?<=[a-z])(?=[A-Z])", " ");
                     Db.Row(insert, Stars[s], Math.Clamp((int)Math.Floor(magnitudes[s] + 0.5), 1, 4), name, name);
                 }
-                insert = db.Table("FixedStars", Stars.Select(s => s + " REAL").Prepend("DateId INTEGER PRIMARY KEY").ToArray());
-                var row = new object[n + 1];
-                for (int m = 0; m < months; m++)
-                {
-                    var dt = First.AddMonths(m);
-                    row[0] = dt.Year * 100 + dt.Month;
-                    for (int s = 0; s < n; s++)
-                    {
-                        row[s + 1] = (double)values[m * n + s];
-                    }
-                    Db.Row(insert, row);
-                }
+                var keys = Enumerable.Range(0, months).Select(m => First.AddMonths(m)).Select(dt => (object)(dt.Year * 100 + dt.Month)).ToArray();
+                WriteTable(db, "FixedStars", "DateId INTEGER PRIMARY KEY", keys, Stars, values);
                 db.Finish();
             }
         }
