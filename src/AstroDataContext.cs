@@ -804,7 +804,7 @@ namespace AstrologicalChartsPro
                     // one day means the difference wrapped, and e1 is moved by 360 to match e2.
                     if (Math.Abs(e2 - e1) > 20)
                     {
-                        if (e1 > 0)
+                        if (e1 > e2)
                         {
                             e1 -= 360;
                         }

@@ -84,7 +84,7 @@ namespace AstrologicalChartsPro
         /// </summary>
         protected void SetEu(DateTime date)
         {
-            eu = (23.452294 - 0.00013012 * (date.Year + date.Month / 12.0 - 1900.0) / 100.0) * nepi;
+            eu = (23.452294 - 0.00013012 * (date.Year + date.Month / 12.0 - 1900.0)) * nepi;
             sine = Math.Sin(eu);
             cose = Math.Cos(eu);
         }

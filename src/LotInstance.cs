@@ -86,9 +86,9 @@ namespace AstrologicalChartsPro
                 int t = (int)usingType0;
                 LotInst.UsingType = t;
 
-                // For chart types 2 and 14 the second chart follows the first, as
+                // For chart types 0, 2 and 14 the second chart follows the first, as
                 // SetRadix2Settings(2) does.
-                if (StaticAstroData.ChartTypes == 2 || StaticAstroData.ChartTypes == 14)
+                if (StaticAstroData.ChartTypes == 0 || StaticAstroData.ChartTypes == 2 || StaticAstroData.ChartTypes == 14)
                 {
                     this.usingType1 = this.usingType0;
                 }

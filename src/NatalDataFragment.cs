@@ -286,6 +286,7 @@ namespace AstrologicalChartsPro
 			if (nat != null)
 			{
 				NatalObject = nat;
+				IdSelected = nat.IdNatal;
 				int pos = natals.IndexOf(NatalObject);
 				// A result outside the current catalog switches the tab to that record's catalog
 				// and reloads, so IndexOf can find it.

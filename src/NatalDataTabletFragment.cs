@@ -524,6 +524,7 @@ namespace AstrologicalChartsPro
 			if (nat != null)
 			{
 				NatalObject = nat;
+				IdSelected = nat.IdNatal;
 				int idx = natals.IndexOf(NatalObject);
 				// A search hit from another catalogue switches to that catalogue and reloads
 				// before selecting it.

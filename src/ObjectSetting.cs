@@ -81,9 +81,9 @@ namespace AstrologicalChartsPro
                 int valint = (int)usingType0;
                 // Saved under SkyInstanceNameEnum; the second chart uses SkyInstanceNameKey.
                 SettingsDataContext.SetInt(SkyInstanceNameEnum, valint);
-                // Chart types 2 and 14 share one setting for both charts, so the second mirrors
+                // Chart types 0, 2 and 14 share one setting for both charts, so the second mirrors
                 // the first in memory without being saved.
-                if (StaticAstroData.ChartTypes == 2 || StaticAstroData.ChartTypes == 14)
+                if (StaticAstroData.ChartTypes == 0 || StaticAstroData.ChartTypes == 2 || StaticAstroData.ChartTypes == 14)
                     usingType1 = usingType0;
             }
         }

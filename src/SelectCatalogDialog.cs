@@ -76,10 +76,8 @@ namespace AstrologicalChartsPro
             lv.Adapter = new ArrayAdapter<string>(Activity,
                 Android.Resource.Layout.SimpleListItem1, list);
             int sel;
-            // With no catalog set, the selection goes to the position equal to the catalog count,
-            // which is the last row, not row 0.
             if (SelectedCatalog == null)
-                sel = StaticAstroData.Ndc.Catalogs.Count;
+                sel = 0;
             else
                 sel = SelectedCatalog.IdCatalog;
             lv.SetSelection(sel);

@@ -125,7 +125,7 @@ namespace AstrologicalChartsPro
         /// 0 natal, 1 transit, 2 synastry, 3-5 progressions, 6-8 directions and profection, 9-10
         /// returns, 11-12 composites, 13 harmonic, 14 geocentric with heliocentric. Setting it
         /// loads the second-chart usage that belongs to the type: the "1" keys for transits, the
-        /// first chart's own for 2 and 14, "3" for progressions (and 0), "4" for directions and
+        /// first chart's own for 0, 2 and 14, "3" for progressions, "4" for directions and
         /// "7" from returns on.
         /// </summary>
         public static int ChartTypes
@@ -134,7 +134,7 @@ namespace AstrologicalChartsPro
             set
             {
                 chartTypes = value;
-                int n = value == 1 ? 1 : value == 2 || value == 14 ? 2 : value < 6 ? 3 : value < 9 ? 4 : 7;
+                int n = value == 1 ? 1 : value == 0 || value == 2 || value == 14 ? 2 : value < 6 ? 3 : value < 9 ? 4 : 7;
                 foreach (SkyInstance inst in SkyInstance.ListAllInst)
                 {
                     inst.SetRadix2Settings(n);

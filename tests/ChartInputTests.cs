@@ -210,16 +210,21 @@ namespace AstrologicalChartsPro.Tests
         {
             using (var app = new AppProcess())
             {
-                app.Run("tap ibNatal", "pick lvNatals 0", "menu itemCutNatal", "tap btnCatalog", "tap btnAdd", "type editTextValue Friends", "tap btnSave");
+                // With no catalog chosen, OK in the catalog dialog keeps every chart listed.
+                app.Run("tap ibNatal", "tap btnCatalog", "pick catalogsListView 0", "button positive", "tap btnCatalog", "button positive");
+                Assert.Contains("btnCatalog Button \"All catalogs\"", app.Screen());
+                // The chart found by the search is the one cut, not the one tapped before.
+                app.Run("pick lvNatals 0", "menu itemSearchNatal", "type editTextField melania", "item 0", "menu itemCutNatal",
+                    "tap btnCatalog", "tap btnAdd", "type editTextValue Friends", "tap btnSave");
                 string friends = app.Run("button positive", "menu itemInsertNatal", "screen");
                 Assert.Contains("btnCatalog Button \"Friends\"", friends);
                 Assert.Contains("lvNatals ListView 1 rows", friends);
-                Assert.Contains("\"Donald Trump\"", friends);
+                Assert.Contains("\"Melania Trump\"", friends);
                 app.Run("tap btnCatalog", "pick catalogsListView 1", "tap btnEdit", "type editTextValue Family", "tap btnSave", "button positive");
                 Assert.Contains("lvNatals ListView 3 rows", Line(app.Screen(), "lvNatals"));
-                string found = app.Run("menu itemSearchNatal", "type editTextField trump", "item 0", "screen");
+                string found = app.Run("menu itemSearchNatal", "type editTextField melania", "item 0", "screen");
                 Assert.Contains("btnCatalog Button \"Friends\"", found);
-                Assert.Matches("\\[x\\].*\"Donald Trump\"", found);
+                Assert.Matches("\\[x\\].*\"Melania Trump\"", found);
                 Assert.Contains("\"Family\"", app.Run("tap btnCatalog", "screen"));
             }
         }

@@ -31,7 +31,8 @@ namespace AstrologicalChartsPro.Tests
                 Assert.Matches("06/1./1946 ..:.. - 06/1./1946 ..:.. = 1\\.8", Row(orbs, "image Sun | image Moon"));
                 string lords = app.Run("tab 4", "screen");
                 Assert.Contains("\"29°48'\"", Line(lords, "textViewHouse1M"));
-                Assert.Contains("\"22°40' V\"", Line(lords, "textViewHouse12vertex"));
+                // swe_houses: Ascendant 149°49', Vertex 292°41' (the obliquity of 1946 counts here).
+                Assert.Contains("\"22°41' V\"", Line(lords, "textViewHouse12vertex"));
                 Assert.Contains("image capSym", Line(lords, "imageViewVershina"));
                 // House I in Leo: its lord the Sun stands in house 10.
                 Assert.Contains("0: \"10\" | image Sun | image leoSym | \"I\" | \"29°48'\"", lords);

@@ -1,3 +1,5 @@
+using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -111,6 +113,13 @@ namespace AstrologicalChartsPro.Tests
                 Assert.Contains("06/14/1947", Selected(s, "lessSpinner"));
                 // On a solar return the Sun is back at its natal place.
                 Assert.Contains("image Sun | image Sun2 | \"22°55'\" | \"22°55'\"", s);
+
+                // Lunar returns from 1995 on, around March 1996 when a new Moon falls in late Pisces: a month apart.
+                ChooseChart(app, 10);
+                var returns = app.Run("pick lessSpinner 15", "screen").Split('\n').SkipWhile(l => !l.Contains("lessSpinner Spinner")).Skip(1)
+                    .TakeWhile(l => !l.Contains("(rows")).Select(l => DateTime.ParseExact(Regex.Match(l, @"\d\d/\d\d/\d{4} \d\d:\d\d").Value,
+                    "MM/dd/yyyy HH:mm", CultureInfo.InvariantCulture)).ToList();
+                Assert.All(returns.Skip(1).Zip(returns), p => Assert.InRange((p.First - p.Second).TotalDays, 29, 30));
             }
         }
 

@@ -84,6 +84,7 @@ namespace AstrologicalChartsPro.Tests
                 Setting(app, "PlanetSetting");
                 app.Run("check rbNoUse0@3", "back");
                 Assert.DoesNotContain(" Mercury ", app.Screen().Split('\n').Single(l => l.Contains("ZodiacCircleView drew")));
+                Assert.DoesNotContain("image Mercury", app.Screen());
                 using (var next = new AppProcess(dataDir: app.DataDir))
                 {
                     Assert.DoesNotContain(" Mercury ", next.Screen().Split('\n').Single(l => l.Contains("ZodiacCircleView drew")));

@@ -77,8 +77,10 @@ namespace AstrologicalChartsPro.Tests
             using (var app = new AppProcess())
             {
                 var phases = Rows(app.Run("tap btnMenu", "menu AMoonMove", "tab 1", "screen"), "ListView");
-                int full = phases.FindIndex(r => r.Contains("Full Moon"));
-                string main = app.Run("pick ListView " + full, "menu selCurrDate", "screen");
+                int full = phases.FindIndex(r => r.Contains("image full_moon") && Date(r) > DateTime.Now.AddDays(1));
+                // A reminder of the phase is titled with its name.
+                Assert.Contains("EditText \"Full Moon\"", app.Run("pick ListView " + full, "menu 1", "screen"));
+                string main = app.Run("button negative", "menu selCurrDate", "screen");
                 Assert.Equal(Date(phases[full]), ChartDate(main));
                 var rows = Rows(main, "lvRadixInfo");
                 Assert.Equal(6, (Array.IndexOf(Signs, Sign(rows[1])) - Array.IndexOf(Signs, Sign(rows[0])) + 12) % 12);

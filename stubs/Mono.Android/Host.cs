@@ -394,11 +394,13 @@ namespace Android
             return strings;
         }
 
-        /// <summary>Android's string escapes: quotes keep spaces, backslash escapes, spaces collapse.</summary>
+        /// <summary>Android's string escapes: quotes keep spaces, backslash escapes, other spaces collapse
+        /// and are trimmed at the ends.</summary>
         static string Unescape(string s)
         {
             var sb = new System.Text.StringBuilder();
             bool quoted = false, space = false;
+            int kept = 0;
             for (int i = 0; i < s.Length; i++)
             {
                 char c = s[i];
@@ -412,17 +414,19 @@ namespace Android
                     quoted = !quoted;
                 else if (!quoted && char.IsWhiteSpace(c))
                 {
-                    if (!space)
+                    if (!space && sb.Length > 0)
                         sb.Append(' ');
                     space = true;
+                    continue;
                 }
                 else
                 {
                     sb.Append(c);
                     space = false;
                 }
+                kept = sb.Length;
             }
-            return sb.ToString().Trim(' ');
+            return sb.ToString(0, kept);
         }
 
         /// <summary>A text of layout or menu XML: a literal or @string/name.</summary>
