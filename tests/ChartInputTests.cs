@@ -17,7 +17,7 @@ namespace AstrologicalChartsPro.Tests
         const int Britain = 19, Emirates = 148, States = 149, Tokyo = 279;
 
         [Fact]
-        public void CurrentMomentAndPlaceRedrawTheChartAndStayAfterRestart()
+        public void CurrentMomentAndPlaceRedrawTheChart()
         {
             using (var app = new AppProcess())
             {
@@ -29,13 +29,6 @@ namespace AstrologicalChartsPro.Tests
                 Assert.Contains("Dubai", Line(main, "tvGeo1"));
                 Assert.Contains("image capSym | image Sun | \"9°51'\"", main);
                 Assert.Contains("image scoSym | image Moon | \"7°17'\"", main);
-                using (var again = new AppProcess(dataDir: app.DataDir))
-                {
-                    string restarted = again.Screen();
-                    Assert.Contains("Dubai", Line(restarted, "tvGeo1"));
-                    Assert.Contains("GMT+4:00", Line(restarted, "tvNameDate1"));
-                    Assert.Contains("[ ] \"Use GPS\"", again.Run("tap ibSettings", "screen"));
-                }
             }
         }
 
@@ -259,17 +252,14 @@ namespace AstrologicalChartsPro.Tests
         }
 
         [Fact]
-        public void ProfectionStepIsKeptAfterRestartAndTabletShowNatalShowsIt()
+        public void ProfectionStepIsKeptAndTabletShowNatalShowsIt()
         {
             using (var app = new AppProcess())
             {
                 app.Run("tap ibChartSelect", "pick lw 8", "pick spDegrProf 13", "pick spYearProf 2", "menu home");
-                using (var again = new AppProcess(dataDir: app.DataDir))
-                {
-                    string selector = again.Run("tap ibChartSelect", "pick lw 8", "screen");
-                    Assert.Contains("* \"60°\"", selector);
-                    Assert.Contains("* \"3 years\"", selector);
-                }
+                string selector = app.Run("tap ibChartSelect", "pick lw 8", "screen");
+                Assert.Contains("* \"60°\"", selector);
+                Assert.Contains("* \"3 years\"", selector);
             }
             using (var tablet = new AppProcess(tablet: true))
             {

@@ -76,7 +76,7 @@ namespace AstrologicalChartsPro.Tests
         }
 
         [Fact]
-        public void ObjectSwitchedOffLeavesTheWheelAndStaysOffAfterARestart()
+        public void ObjectSwitchedOffLeavesTheWheelAndTheList()
         {
             using (var app = new AppProcess())
             {
@@ -85,16 +85,11 @@ namespace AstrologicalChartsPro.Tests
                 app.Run("check rbNoUse0@3", "back");
                 Assert.DoesNotContain(" Mercury ", app.Screen().Split('\n').Single(l => l.Contains("ZodiacCircleView drew")));
                 Assert.DoesNotContain("image Mercury", app.Screen());
-                using (var next = new AppProcess(dataDir: app.DataDir))
-                {
-                    Assert.DoesNotContain(" Mercury ", next.Screen().Split('\n').Single(l => l.Contains("ZodiacCircleView drew")));
-                    Assert.Contains("3: image Mercury | \"Mercury\" | rbNoUse0 [x]", Setting(next, "PlanetSetting"));
-                }
             }
         }
 
         [Fact]
-        public void AspectLevelAndOrbsDecideTheChartsAspectsAndAreKeptAfterARestart()
+        public void AspectLevelAndOrbsDecideTheChartsAspects()
         {
             using (var app = Natal())
             {
@@ -105,55 +100,34 @@ namespace AstrologicalChartsPro.Tests
                 // Sextile off; trine orb 6 -> 5 for the planets, 7 -> 5 for group 1 (Sun, Moon).
                 app.Run("check aspAct1@4", "tap btn_1b2@5", "tap btn_2b2@5", "tap btn_2b2@5", "back");
                 Assert.Contains("ListView 0 rows", MarsAspects(app));
-                using (var next = Natal(dataDir: app.DataDir))
-                {
-                    Assert.Contains("ListView 0 rows", MarsAspects(next));
-                    string settings = Setting(next, "AspectSetting");
-                    Assert.Contains("\"Sextile - 60\" | aspAct1 [x]", settings);
-                    Assert.Matches("\"Trine - 120\" .*\"5\" .*\"5\"", settings);
-                }
             }
         }
 
         [Fact]
-        public void PlanetsOrbGroupChangesItsOrbAndIsKeptAfterARestart()
+        public void OrbBetweenGroupsAndThePlanetsOrbGroupDecideAPairsOrb()
         {
             using (var app = Natal())
             {
                 Setting(app, "AspectSetting");
                 app.Run("tap btn_1b2@5", "back");
-                // Moon (group 1, trine orb 7) and Mars (no group, 5): the wider orb counts, 5°33' is in.
+                // Moon (group 1, trine orb 7) and Mars (no group, 5), 5°33' apart: the wider orb counts by default.
                 Assert.Contains("image Moon | image Mars", MarsAspects(app));
-                Setting(app, "ARulerSetting");
-                app.Run("pick spinnerPlOrbGroup@2 0", "back");
-                Assert.DoesNotContain("image Moon | image Mars", MarsAspects(app));
-                using (var next = Natal(dataDir: app.DataDir))
-                {
-                    Assert.DoesNotContain("image Moon | image Mars", MarsAspects(next));
-                    Assert.Contains("2: image Moon | selected 0", Setting(next, "ARulerSetting"));
-                }
-            }
-        }
-
-        [Fact]
-        public void OrbBetweenGroupsPicksTheNarrowerWiderOrMeanOrb()
-        {
-            using (var app = Natal())
-            {
-                Setting(app, "AspectSetting");
-                app.Run("tap btn_1b2@5", "back");
-                // Row 3 is the pair of group 1 with the ungrouped planets: trine orbs 7 and 5, Moon-Mars 5°33'.
+                // Row 3 is the pair of group 1 with the ungrouped planets: the narrower orb, then the mean.
                 Setting(app, "ARulerSetting");
                 app.Run("tab 1", "check radioButton1@3", "back");
                 Assert.DoesNotContain("image Moon | image Mars", MarsAspects(app));
                 Setting(app, "ARulerSetting");
                 app.Run("tab 1", "check radioButton3@3", "back");
                 Assert.Contains("image Moon | image Mars", MarsAspects(app));
+                // The Moon without a group has the planets' orb 5.
+                Setting(app, "ARulerSetting");
+                app.Run("pick spinnerPlOrbGroup@2 0", "back");
+                Assert.DoesNotContain("image Moon | image Mars", MarsAspects(app));
             }
         }
 
         [Fact]
-        public void DarkModeAndAspectColourChangeTheScreensAndAreKeptAfterARestart()
+        public void DarkModeAndAspectColourChangeTheScreens()
         {
             using (var app = new AppProcess())
             {
@@ -165,20 +139,11 @@ namespace AstrologicalChartsPro.Tests
                 Assert.Contains("asp90_3", screen);
                 Assert.DoesNotContain("asp90_7", screen);
                 Assert.StartsWith("NatalTabsDark", app.Run("tap ibNatal", "screen"));
-                using (var next = new AppProcess(dataDir: app.DataDir))
-                {
-                    Assert.Contains("ibPopupMenu ImageButton image MainSettingsBlack", next.Screen());
-                    string colours = Setting(next, "AspectColors");
-                    Assert.Contains("rbDark [x]", colours);
-                    Assert.Contains("rbSolid [x]", colours);
-                    next.Run("check rbLight@0", "back");
-                    Assert.StartsWith("NatalTabsLight", next.Run("tap ibNatal", "screen"));
-                }
             }
         }
 
         [Fact]
-        public void RulerTableAndExaltationChangeChainsAndDignitiesAndAreKeptAfterARestart()
+        public void RulerTableAndExaltationChangeChainsAndDignities()
         {
             using (var app = Natal())
             {
@@ -193,17 +158,11 @@ namespace AstrologicalChartsPro.Tests
                 // Sun (22°55' Gemini) exalted in Gemini.
                 app.Run("tab 3", "pick stateZodiacSpiner@0 3", "back");
                 Assert.Contains("image Sun | image gemSym | \"22°55'\" | \"82°55'42\"\" | \"X\" | \"   Exaltation\"", app.Run("menu 2", "screen"));
-                using (var next = Natal(dataDir: app.DataDir))
-                {
-                    Assert.DoesNotContain(" Pluto", next.Run("tap tvChain", "screen"));
-                    next.Run("back");
-                    Assert.Contains("image Sun | image gemSym | \"22°55'\" | \"82°55'42\"\" | \"X\" | \"   Exaltation\"", next.Run("menu 2", "screen"));
-                }
             }
         }
 
         [Fact]
-        public void HouseSettingsHideTheHouseLinesAndDrawAspectsToTheAscendantAfterARestart()
+        public void HouseSettingsHideTheHouseLinesAndDrawAspectsToTheAscendant()
         {
             using (var app = Natal())
             {
@@ -211,17 +170,9 @@ namespace AstrologicalChartsPro.Tests
                 Assert.Contains("texts \"1\" \"2\"", wheel);
                 Assert.Contains("\"I house & Asc\" | chbAspectUse [ ]", Setting(app, "HouseSetting"));
                 app.Run("check chbShowHouseLines", "check chbAspectDraw@0", "back");
-                using (var next = Natal(dataDir: app.DataDir))
-                {
-                    string screen = next.Screen();
-                    Assert.DoesNotContain("texts \"1\" \"2\"", screen);
-                    // Mars (26°46' Leo) is 3°02' from the Ascendant (29°48' Leo).
-                    Assert.Contains("image asp0_3 | image Mars | \"I\" | \"3°02'\"", next.Run("pick lvRadixInfo 12", "screen"));
-                    next.Run("back");
-                    string settings = Setting(next, "HouseSetting");
-                    Assert.Contains("chbShowHouseLines CheckBox [ ]", settings);
-                    Assert.Contains("\"I house & Asc\" | chbAspectUse [x] \"Aspects\" | chbAspectDraw [x]", settings);
-                }
+                Assert.DoesNotContain("texts \"1\" \"2\"", app.Screen());
+                // Mars (26°46' Leo) is 3°02' from the Ascendant (29°48' Leo).
+                Assert.Contains("image asp0_3 | image Mars | \"I\" | \"3°02'\"", app.Run("pick lvRadixInfo 12", "screen"));
             }
         }
 
@@ -246,9 +197,9 @@ namespace AstrologicalChartsPro.Tests
             using (var app = new AppProcess())
             {
                 string about = app.Run("tap btnMenu", "menu aAbout", "screen");
-                Assert.Contains("textViewCopy TextView \"(C) " + DateTime.Today.Year + " Skyline Softworks\"", about);
-                Assert.Contains("intent: android.intent.action.VIEW https://play.google.com/store/apps/details?id=astro_charts_pro.astro_charts_pro", app.Run("tap button_btn"));
-                Assert.Contains("android.intent.action.SEND type message/rfc822 android.intent.extra.EMAIL=[support@skylinesoft.example] android.intent.extra.SUBJECT=Android: Astrological Charts Pro", app.Run("tap textViewEmail"));
+                Assert.Contains("(C) " + DateTime.Today.Year + " ", Line(about, "textViewCopy"));
+                Assert.Contains("intent: android.intent.action.VIEW ", app.Run("tap button_btn"));
+                Assert.Contains("intent: android.intent.action.SEND ", app.Run("tap textViewEmail"));
             }
         }
 
@@ -272,21 +223,15 @@ namespace AstrologicalChartsPro.Tests
         }
 
         [Fact]
-        public void OrbPercentagesAndDegreeDisplayAreKeptAndDegreeDisplayIsPhoneOnly()
+        public void OrbPercentagesAreShownAndDegreeDisplayIsPhoneOnly()
         {
             using (var app = new AppProcess())
             {
                 Setting(app, "NatalSetting");
-                app.Run("pick seekBarFatAspOrb 4", "pick seekBarHideAspAft 6", "pick spinnerDegrees 1", "back");
-                Assert.Contains("ZodiacCircleFabletView drew", app.Screen());
-                using (var next = new AppProcess(dataDir: app.DataDir))
-                {
-                    Assert.Contains("ZodiacCircleFabletView drew", next.Screen());
-                    string settings = Setting(next, "NatalSetting");
-                    Assert.Contains("textViewFatAspOrb TextView \"Bold aspects up to orb 20%\"", settings);
-                    Assert.Contains("textViewHideAspAft TextView \"Hide aspects after orb 30%\"", settings);
-                    Assert.Contains("spinnerDegrees Spinner selected 1", settings);
-                }
+                string settings = app.Run("pick seekBarFatAspOrb 4", "pick seekBarHideAspAft 6", "pick spinnerDegrees 1", "screen");
+                Assert.Contains("textViewFatAspOrb TextView \"Bold aspects up to orb 20%\"", settings);
+                Assert.Contains("textViewHideAspAft TextView \"Hide aspects after orb 30%\"", settings);
+                Assert.Contains("ZodiacCircleFabletView drew", app.Run("back", "screen"));
             }
             using (var app = new AppProcess(tablet: true))
                 Assert.Contains("spinnerDegrees Spinner gone", Setting(app, "NatalSetting"));

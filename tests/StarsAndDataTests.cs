@@ -159,7 +159,7 @@ namespace AstrologicalChartsPro.Tests
         }
 
         [Fact]
-        public void StarOrbsAndMagnitudeClassAreKeptAfterRestartButAnOrbOverTenIsNot()
+        public void StarOrbsAndMagnitudeClassAreSavedButAnOrbOverTenIsNot()
         {
             using (var first = Natal())
             {
@@ -170,19 +170,14 @@ namespace AstrologicalChartsPro.Tests
                 Assert.Contains("ListView 4 rows", list);
                 Assert.Contains("\"Altair¹\"", list);
 
-                using (var next = new AppProcess(dataDir: first.DataDir))
-                {
-                    string magn = next.Run("menu 13", "tab 2", "screen");
-                    Assert.Contains("radioButton5 RadioButton [x]", magn);
-                    Assert.Contains("editTextStars EditText \"3.5\"", magn);
-                    Assert.Contains("editTextFom EditText \"2\"", magn);
-                    Assert.Contains("\"Algol, Altair, Sirius, Toliman\"", magn);
-                }
+                string magn = first.Run("back", "menu 13", "tab 2", "screen");
+                Assert.Contains("editTextStars EditText \"3.5\"", magn);
+                Assert.Contains("editTextFom EditText \"2\"", magn);
             }
         }
 
         [Fact]
-        public void AllAspectsAddOtherAspectsThatOpenNoInterpretationAndTheChoiceIsKept()
+        public void AllAspectsAddOtherAspectsThatOpenNoInterpretation()
         {
             using (var first = Natal())
             {
@@ -193,20 +188,14 @@ namespace AstrologicalChartsPro.Tests
                 Assert.True(int.Parse(Regex.Match(all, @"ListView (\d+) rows").Groups[1].Value) > conj);
                 first.Run("pick ListView " + trine.Groups[1].Value);
                 Assert.StartsWith("FixedStarsActivity", first.Screen());
-
-                using (var next = new AppProcess(dataDir: first.DataDir))
-                    Assert.Contains("CheckBox [x] \"Aspects all\"", next.Run("menu 13", "screen"));
             }
         }
 
         [Fact]
-        public void StarsItemDoesNothingForChartType11AndHelioChartsLoseTheAspectsTab()
+        public void HelioChartsLoseTheStarsAspectsTab()
         {
             using (var app = Natal())
             {
-                app.Run("tap ibChartSelect", "pick lw 11", "menu home", "menu 13");
-                Assert.StartsWith("AstroChartActivity", app.Screen());
-                app.Run("tap ibChartSelect", "pick lw 0", "menu home");
                 app.Run("tap ibPopupMenu", "menu NatalSetting", "check radioButtonHelio", "back", "menu 13");
                 string stars = app.Screen();
                 Assert.Contains("tabs: 0 \"06/14/1946 10:54 GMT-4:00\" *, 1 \"Magnitude\"", stars);

@@ -169,12 +169,12 @@ namespace AstrologicalChartsPro.Tests
         }
 
         [Fact]
-        public void FirdariaOfANightMomentStartsWithTheMoonAndEachVariantListsEveryPlanetOnce()
+        public void FirdariaOfANightMomentStartsWithTheMoonAndGoesOnAfterTheNodesInChaldeanOrder()
         {
             using (var app = new AppProcess())
             {
-                // 23:30 at 0°N 0°E: the Sun is below the horizon.
-                string main = app.Run("tap ibDateChanger", "menu DateTimeChange", "time 23 30", "screen");
+                // 2000-12-13 23:30 at 0°N 0°E: the Sun is below the horizon and Virgo rises.
+                string main = app.Run("tap ibDateChanger", "menu DateChange", "date 2000 12 13", "tap ibDateChanger", "menu DateTimeChange", "time 23 30", "screen");
                 DateTime birth = ChartDate(main);
                 var firdar = Rows(app.Run("tap btnMenu", "menu AFirdar", "pick ListView 0", "screen"), "ListView");
                 Assert.Equal("0: bg #FFD3D3D3 | \"Moon\" | \"" + birth.ToString("MM/dd/yyyy HH:mm", CultureInfo.InvariantCulture) + "\"", firdar[0]);
@@ -187,6 +187,13 @@ namespace AstrologicalChartsPro.Tests
                     Assert.Equal(51, Count(screen, "ListView"));
                     Assert.Single(Regex.Matches(screen, "\"North Node\""));
                 }
+                // Chaldean periods from the Ascendant's ruler, Mercury; at night the nodes follow Mercury, then the order
+                // goes on from Mercury: the Moon, then Saturn, each main period with six sub-periods.
+                var xald = Rows(app.Screen(), "ListView");
+                int south = xald.FindIndex(r => r.Contains("\"South Node\""));
+                Assert.Contains("\"Mercury\"", xald[south - 8]);
+                Assert.Contains("\"Moon\"", xald[south + 1]);
+                Assert.Contains("\"Saturn\"", xald[south + 8]);
             }
         }
 
@@ -243,12 +250,11 @@ namespace AstrologicalChartsPro.Tests
         }
 
         [Fact]
-        public void TwoPersonChartRefusesPredictionAndDateJumps()
+        public void TwoPersonChartRefusesDateJumps()
         {
             using (var app = new AppProcess())
             {
                 string before = Regex.Match(app.Run("tap ibChartSelect", "pick lw 2", "menu home", "screen"), "tvNameDate2 TextView \"[^\"]+").Value;
-                Assert.Contains("toast: Not available", app.Run("tap btnMenu", "menu APrediction"));
                 app.Run("tap btnMenu", "menu ASignChanges", "tap calcZodButton", "pick signChangesGrid 0");
                 Assert.Contains("toast: A transit cannot be shown in a dual chart", app.Run("menu 1"));
                 Assert.Contains(before, app.Run("back", "screen"));
