@@ -88,7 +88,7 @@ namespace AstrologicalChartsPro
 
                 // For chart types 0, 2 and 14 the second chart follows the first, as
                 // SetRadix2Settings(2) does.
-                if (StaticAstroData.ChartTypes == 0 || StaticAstroData.ChartTypes == 2 || StaticAstroData.ChartTypes == 14)
+                if (StaticAstroData.SecondChartFollowsFirst)
                 {
                     this.usingType1 = this.usingType0;
                 }

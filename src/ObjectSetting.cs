@@ -83,7 +83,7 @@ namespace AstrologicalChartsPro
                 SettingsDataContext.SetInt(SkyInstanceNameEnum, valint);
                 // Chart types 0, 2 and 14 share one setting for both charts, so the second mirrors
                 // the first in memory without being saved.
-                if (StaticAstroData.ChartTypes == 0 || StaticAstroData.ChartTypes == 2 || StaticAstroData.ChartTypes == 14)
+                if (StaticAstroData.SecondChartFollowsFirst)
                     usingType1 = usingType0;
             }
         }

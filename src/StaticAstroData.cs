@@ -134,7 +134,7 @@ namespace AstrologicalChartsPro
             set
             {
                 chartTypes = value;
-                int n = value == 1 ? 1 : value == 0 || value == 2 || value == 14 ? 2 : value < 6 ? 3 : value < 9 ? 4 : 7;
+                int n = value == 1 ? 1 : SecondChartFollowsFirst ? 2 : value < 6 ? 3 : value < 9 ? 4 : 7;
                 foreach (SkyInstance inst in SkyInstance.ListAllInst)
                 {
                     inst.SetRadix2Settings(n);
@@ -142,6 +142,11 @@ namespace AstrologicalChartsPro
                 VertexSetting.Instance.SetRadix2Settings(n);
             }
         }
+
+        /// <summary>
+        /// Types 0, 2 and 14 use the first chart's own object usage for the second chart too.
+        /// </summary>
+        public static bool SecondChartFollowsFirst => chartTypes == 0 || chartTypes == 2 || chartTypes == 14;
 
         /// <summary>
         /// Chart 1 shows the stored birth rather than the current moment.
