@@ -1,5 +1,3 @@
-using System;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -105,9 +103,7 @@ namespace AstrologicalChartsPro.Tests
 
                 // Lunar returns from 1995 on, around March 1996 when a new Moon falls in late Pisces: a month apart.
                 ChooseChart(app, 10);
-                var returns = app.Run("pick lessSpinner 15", "screen").Split('\n').SkipWhile(l => !l.Contains("lessSpinner Spinner")).Skip(1)
-                    .TakeWhile(l => !l.Contains("(rows")).Select(l => DateTime.ParseExact(Regex.Match(l, @"\d\d/\d\d/\d{4} \d\d:\d\d").Value,
-                    "MM/dd/yyyy HH:mm", CultureInfo.InvariantCulture)).ToList();
+                var returns = Rows(app.Run("pick lessSpinner 15", "screen"), "lessSpinner").Select(Date).ToList();
                 Assert.All(returns.Skip(1).Zip(returns), p => Assert.InRange((p.First - p.Second).TotalDays, 29, 30));
             }
         }

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 
@@ -28,6 +30,24 @@ namespace AstrologicalChartsPro.Tests
         /// <summary>The first line of the screen that contains the text.</summary>
         public static string Row(string screen, string text) =>
             screen.Split('\n').FirstOrDefault(l => l.Contains(text)) ?? "";
+
+        /// <summary>The rows ("N: ...") the screen shows for the list or spinner named so (by id, or by type when it has none).</summary>
+        public static List<string> Rows(string screen, string list)
+        {
+            var lines = screen.Split('\n');
+            int i = Array.FindIndex(lines, l => l.TrimStart().StartsWith(list + " "));
+            var rows = new List<string>();
+            if (i < 0)
+                return rows;
+            int indent = lines[i].Length - lines[i].TrimStart().Length;
+            for (int j = i + 1; j < lines.Length && lines[j].Length - lines[j].TrimStart().Length > indent; j++)
+                if (Regex.IsMatch(lines[j], @"^\s+\d+:"))
+                    rows.Add(lines[j].Trim());
+            return rows;
+        }
+
+        /// <summary>The first date and time (to the minute) a text shows.</summary>
+        public static DateTime Date(string text) => DateTime.ParseExact(Regex.Match(text, @"\d\d/\d\d/\d{4} \d\d:\d\d").Value, "MM/dd/yyyy HH:mm", CultureInfo.InvariantCulture);
 
         /// <summary>Longitude from a sign glyph name and "D°M'" (seconds if shown).</summary>
         public static double Lng(string sign, string dms)

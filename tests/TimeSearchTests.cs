@@ -15,21 +15,6 @@ namespace AstrologicalChartsPro.Tests
     {
         static readonly string[] Chaldean = { "Saturn", "Jupiter", "Mars", "Sun", "Venus", "Mercury", "Moon" };
 
-        /// <summary>The rows ("N: ...") the screen shows for the list or spinner named so (by id, or by type when it has none).</summary>
-        static List<string> Rows(string screen, string list)
-        {
-            var lines = screen.Split('\n');
-            int i = Array.FindIndex(lines, l => l.TrimStart().StartsWith(list + " "));
-            var rows = new List<string>();
-            if (i < 0)
-                return rows;
-            int indent = lines[i].Length - lines[i].TrimStart().Length;
-            for (int j = i + 1; j < lines.Length && lines[j].Length - lines[j].TrimStart().Length > indent; j++)
-                if (Regex.IsMatch(lines[j], @"^\s+\d+:"))
-                    rows.Add(lines[j].Trim());
-            return rows;
-        }
-
         static int Count(string screen, string list) => int.Parse(Regex.Match(screen, (list == "ListView" ? "" : list + " ") + @"ListView (\d+) rows").Groups[1].Value);
 
         /// <summary>Minutes of arc of a row's first degree text "D°M'".</summary>
@@ -38,9 +23,6 @@ namespace AstrologicalChartsPro.Tests
             var m = Regex.Match(row, "\"(\\d+)°(\\d+)'\"");
             return int.Parse(m.Groups[1].Value) * 60 + int.Parse(m.Groups[2].Value);
         }
-
-        /// <summary>The first date and time (to the minute) a text shows.</summary>
-        static DateTime Date(string text) => DateTime.ParseExact(Regex.Match(text, @"\d\d/\d\d/\d{4} \d\d:\d\d").Value, "MM/dd/yyyy HH:mm", CultureInfo.InvariantCulture);
 
         static DateTime ChartDate(string screen, int chart = 1) => Date(Regex.Match(screen, "tvNameDate" + chart + " TextView \"[^\"]+").Value);
 
