@@ -67,6 +67,8 @@ namespace AstrologicalChartsPro.Tests
                 var rows = Rows(main, "lvRadixInfo");
                 Assert.Equal(6, (Array.IndexOf(Signs, Sign(rows[1])) - Array.IndexOf(Signs, Sign(rows[0])) + 12) % 12);
                 Assert.InRange(Minutes(rows[1]) - Minutes(rows[0]), -1, 1);
+                // An eclipse's reminder is titled with the word and then the body.
+                Assert.Matches("EditText \"Eclipses (Sun|Moon)\"", app.Run("tap btnMenu", "menu AMoonMove", "tab 3", "pick ListView 0", "menu 1", "screen"));
             }
         }
 
