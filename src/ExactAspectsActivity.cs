@@ -85,7 +85,7 @@ namespace AstrologicalChartsPro
 			}
 			chbNatal.CheckedChange += (sender, e) => SetSecondList();
 
-			SetYears();
+			SignChangesActivity.SetYears(this, listFrom, yearFrom, listTo, yearTo);
 			dialogYearsRange = new SelectYearsRangeDialog(listFrom, listTo, this, spPeriod);
 			spPeriod.Adapter = new ArrayAdapter<string>(this, Android.Resource.Layout.SimpleSpinnerDropDownItem,
 				new List<string> { listFrom[indexFrom] + " - " + listTo[indexTo] });
@@ -115,37 +115,6 @@ namespace AstrologicalChartsPro
 				? natalPlanets.Select(p => p.Instance.SkyInstanceName).Concat(natalHouses.Select(h => h.Key.HomeNameIvx))
 				: planets.Select(p => p.SkyInstanceName);
 			spPlanet2.Adapter = new ArrayAdapter<string>(this, Android.Resource.Layout.SimpleSpinnerDropDownItem, names.ToList());
-		}
-
-		/// <summary>
-		/// The same year lists as SignChangesActivity: the birth year (or current-30), current-29
-		/// to current and Natal (year 0: from the chart's date) to choose from; current+1 to
-		/// current+30 to end with.
-		/// </summary>
-		void SetYears()
-		{
-			var currentYear = StaticAstroData.CurrentDateTime.Year;
-			var first = currentYear - 30;
-			if ((StaticAstroData.IsDualChartReal || (StaticAstroData.IsNatal && (StaticAstroData.ChartTypes == 0 || StaticAstroData.ChartTypes == 14)))
-				&& StaticAstroData.PeopleBirthday.Year < first)
-			{
-				first = StaticAstroData.PeopleBirthday.Year;
-			}
-			listFrom.Add(first.ToString());
-			yearFrom.Add(first);
-			for (int i = 29; i >= 0; i--)
-			{
-				listFrom.Add((currentYear - i).ToString());
-				yearFrom.Add(currentYear - i);
-			}
-			listFrom.Add(GetString(Resource.String.Natal));
-			yearFrom.Add(0);
-
-			for (int i = 1; i <= 30; i++)
-			{
-				listTo.Add((currentYear + i).ToString());
-				yearTo.Add(currentYear + i);
-			}
 		}
 
 		async void btnCalc_Click(object sender, EventArgs e)

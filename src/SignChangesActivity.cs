@@ -162,49 +162,7 @@ namespace AstrologicalChartsPro
 			}
 			else
 			{
-				var currentYear = StaticAstroData.CurrentDateTime.Year;
-				var from = currentYear - 30;
-
-				// For these natal or dual charts the span starts at the birth year when that is
-				// older than current-30, else at current-30.
-				if (StaticAstroData.IsDualChartReal || (StaticAstroData.IsNatal && (StaticAstroData.ChartTypes == 0 || StaticAstroData.ChartTypes == 14)))
-				{
-					if (StaticAstroData.PeopleBirthday.Year < from)
-					{
-						listFrom.Add (StaticAstroData.PeopleBirthday.Year.ToString());
-						yearFrom.Add (StaticAstroData.PeopleBirthday.Year);
-					}
-					else
-					{
-						listFrom.Add (from.ToString());
-						yearFrom.Add (from);
-					}
-				}
-				else
-				{
-					listFrom.Add (from.ToString());
-					yearFrom.Add (from);
-				}
-
-				// Adds the 30 years from current-29 to current; with the first entry listFrom then
-				// holds 31 years, and Natal sits at index 31.
-				for (int i = 29; i >= 0; i--)
-				{
-					int value = currentYear - i;
-					listFrom.Add (value.ToString());
-					yearFrom.Add (value);
-				}
-
-				// Natal is stored as year 0 so the calculation can tell it apart from a real year.
-				listFrom.Add (GetString (Resource.String.Natal));
-				yearFrom.Add (0);
-
-				for (int i = 1; i <= 30; i++)
-				{
-					int value = currentYear + i;
-					listTo.Add (value.ToString());
-					yearTo.Add (value);
-				}
+				SetYears (this, listFrom, yearFrom, listTo, yearTo);
 
 				dialogYearsRange = new SelectYearsRangeDialog(listFrom, listTo, this, spPeriod);
 				spPeriod.Adapter = new ArrayAdapter<string>(this, Android.Resource.Layout.SimpleSpinnerDropDownItem, 
@@ -213,6 +171,57 @@ namespace AstrologicalChartsPro
 				// In this mode the spinner only shows the text; a touch opens the range dialog
 				// instead of a list.
 				spPeriod.Touch += spPeriod_Touch;
+			}
+		}
+
+		/// <summary>
+		/// The span's years: the first entry, current-29 to current and Natal (year 0) to start from;
+		/// current+1 to current+30 to end with. ExactAspectsActivity offers the same span.
+		/// </summary>
+		internal static void SetYears (Context context, List<string> listFrom, List<int> yearFrom, List<string> listTo, List<int> yearTo)
+		{
+			var currentYear = StaticAstroData.CurrentDateTime.Year;
+			var from = currentYear - 30;
+
+			// For these natal or dual charts the span starts at the birth year when that is
+			// older than current-30, else at current-30.
+			if (StaticAstroData.IsDualChartReal || (StaticAstroData.IsNatal && (StaticAstroData.ChartTypes == 0 || StaticAstroData.ChartTypes == 14)))
+			{
+				if (StaticAstroData.PeopleBirthday.Year < from)
+				{
+					listFrom.Add (StaticAstroData.PeopleBirthday.Year.ToString());
+					yearFrom.Add (StaticAstroData.PeopleBirthday.Year);
+				}
+				else
+				{
+					listFrom.Add (from.ToString());
+					yearFrom.Add (from);
+				}
+			}
+			else
+			{
+				listFrom.Add (from.ToString());
+				yearFrom.Add (from);
+			}
+
+			// Adds the 30 years from current-29 to current; with the first entry listFrom then
+			// holds 31 years, and Natal sits at index 31.
+			for (int i = 29; i >= 0; i--)
+			{
+				int value = currentYear - i;
+				listFrom.Add (value.ToString());
+				yearFrom.Add (value);
+			}
+
+			// Natal is stored as year 0 so the calculation can tell it apart from a real year.
+			listFrom.Add (context.GetString (Resource.String.Natal));
+			yearFrom.Add (0);
+
+			for (int i = 1; i <= 30; i++)
+			{
+				int value = currentYear + i;
+				listTo.Add (value.ToString());
+				yearTo.Add (value);
 			}
 		}
 
