@@ -182,7 +182,7 @@ namespace AstrologicalChartsPro
 
 		public override Android.Views.View GetView (int position, Android.Views.View convertView, ViewGroup parent)
 		{
-			if (position < views.Count)
+			if (position < views.Count && views [position] != null)
 				return views [position];
 
 			var inst = list [position];
@@ -227,7 +227,9 @@ namespace AstrologicalChartsPro
 					view.FindViewById<TextView> (Resource.Id.percent).Text = latS.Percent;
 				}
 			}
-			views.Add (view);
+			while (views.Count <= position)
+				views.Add (null);
+			views [position] = view;
 			return view;
 		}
 
