@@ -93,7 +93,7 @@ namespace AstrologicalChartsPro
 
         public override long GetItemId(int position) => position;
 
-        public override Aspect this[int position] => aspects[position];
+        public override Aspect this[int position] => position > 0 ? aspects[position - 1] : null;
         /// <summary>
         /// The extra item is the header at position 0, so an empty aspect list still shows one row.
         /// </summary>
