@@ -115,10 +115,11 @@ namespace AstrologicalChartsPro
             // lies.
             if ((d >= 0 && d2 <= 0) || (d2 >= 0 && d <= 0))
             {
-                // The crossing only counts when the summed offsets of the first body are within 30
-                // degrees of 360. This rules out sign changes that happen far from the mirror
-                // point.
-                if (Math.Abs(360 - a1 - b1) < 30)
+                // The crossing only counts when the summed offsets at the first moment are within
+                // 30 degrees of 360 or of 0, with the two bodies on either side of the axis end
+                // (Angle + 180 or Angle). This rules out sign changes that happen far from the
+                // mirror point, and conjunctions.
+                if ((Math.Abs(360 - a1 - b1) < 30 && (a1 - 180) * (b1 - 180) < 0) || (Math.Abs(a1 + b1) < 30 && a1 * b1 < 0))
                 {
                     double x1 = Math.Abs(d);
                     double x2 = Math.Abs(d) + Math.Abs(d2);

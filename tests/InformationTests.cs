@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 using static AstrologicalChartsPro.Tests.Shown;
 
@@ -243,6 +245,13 @@ namespace AstrologicalChartsPro.Tests
                 Assert.Contains("\"10/31/2040 ", hits);
                 Assert.Contains("image Jupiter | image libSym | \"17°55'\"", hits);
                 Assert.Contains("image Saturn | image libSym | \"17°55'\"", hits);
+                // Sun and Mercury in antiscion mirror across 0° Cancer (sum 180) as well as 0° Capricorn (sum 540),
+                // and their conjunctions near those points are not antiscia.
+                app.Run("back", "tap ibPopupMenu", "menu AspectSetting", "check aspAct2@21", "back");
+                var sums = Rows(app.Run("tap btnMenu", "menu AInformAll", "tap spinnerPeriod", "time 31 0", "pick spinnerPlanet1 0", "pick spinnerAspect 5", "pick spinnerPlanet2 2", "tap calcButton", "screen"), "exactAspectsList")
+                    .Select(r => Regex.Matches(r, "image (\\w{3})Sym \\| \"(\\d+°\\d+')\"").Sum(m => Lng(m.Groups[1].Value, m.Groups[2].Value))).ToList();
+                Assert.All(sums, sum => Assert.True(Math.Abs(sum - 180) < 0.5 || Math.Abs(sum - 540) < 0.5, sum.ToString()));
+                Assert.Contains(sums, sum => sum < 360);
             }
         }
     }
