@@ -174,9 +174,9 @@ namespace AstrologicalChartsPro
 
 		public override View GetView(int position, View convertView, ViewGroup parent)
 		{
-			// Returns the cached view and ignores convertView. This holds only while views are
-			// added in position order from zero, so views[i] matches row i.
-			if (views.Count > position) {
+			// Returns the cached view and ignores convertView. Views are stored at their own
+			// position, so views[i] matches row i.
+			if (views.Count > position && views [position] != null) {
 				return views [position];
 			}
 
@@ -226,7 +226,10 @@ namespace AstrologicalChartsPro
 				periodTo.Text = dataunit.PeriodDateWork;
 			}
 
-			views.Add (view);
+			while (views.Count <= position) {
+				views.Add (null);
+			}
+			views [position] = view;
 
 			return view;
 		}
