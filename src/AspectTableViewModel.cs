@@ -101,9 +101,9 @@ namespace AstrologicalChartsPro
 											row.Cells.Add(new CellAspectTable(inst, item, false, true));
 										}
 									}
-									// House-to-house cells stay empty, one per second-chart house,
+									// House-to-house cells stay empty, one per house column of the header,
 									// which keeps this row as long as the header.
-									for (int j = 0; j < dict2.Count; j++)
+									for (int j = 0; j < (dict == null ? 0 : dict.Count); j++)
 									{
 										row.Cells.Add(new CellAspectTable());
 									}
