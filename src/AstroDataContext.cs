@@ -288,7 +288,7 @@ namespace AstrologicalChartsPro
             var res = new EphemeridesMidle(eph1, eph2, dtt);
             if (ZodTypes > 0)
             {
-                res.DeltaSid = GeoS.DeltaSid;
+                res.DeltaSid = ZodTypes == 3 ? GetEphemerideBase(dt, gmt).DeltaSid : GeoS.DeltaSid;
             }
             return res;
         }
@@ -2342,6 +2342,10 @@ namespace AstrologicalChartsPro
             var list1 = list.Skip(1);
 
             // list.FirstOrDefault gives null when the range is outside the table.
+            if (pos == null)
+            {
+                return listInfo;
+            }
             float vSk1 = skySet1.PropertyFunc(pos);
             float vSk2 = skySet2.PropertyFunc(pos);
 
@@ -2405,6 +2409,10 @@ namespace AstrologicalChartsPro
             Ephemerides pos = list.FirstOrDefault();
             var list1 = list.Skip(1);
 
+            if (pos == null)
+            {
+                return listInfo;
+            }
             float vSkTr = skySetTransit.PropertyFunc(pos);
 
             foreach (var posNext in list1)
@@ -2464,6 +2472,10 @@ namespace AstrologicalChartsPro
             Ephemerides pos = list.FirstOrDefault();
             var list1 = list.Skip(1);
 
+            if (pos == null)
+            {
+                return listInfo;
+            }
             float vSkTr = skySetTransit.PropertyFunc(pos);
 
             foreach (var posNext in list1)
