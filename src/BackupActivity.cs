@@ -85,11 +85,20 @@ namespace AstrologicalChartsPro
                 StaticAstroData.Ndc.Dispose();
                 StaticAstroData.Gdc.DisposeNatal();
 
-                // Overwrites any earlier backup of the same name in the chosen folder.
-                System.IO.File.Copy(System.IO.Path.Combine(dbPath, "NatalData"), System.IO.Path.Combine(memoryPath, "NatalData"), true);
-
-                StaticAstroData.Gdc.InitNatal();
-                StaticAstroData.Ndc.InitNatal();
+                try
+                {
+                    // Overwrites any earlier backup of the same name in the chosen folder.
+                    System.IO.File.Copy(System.IO.Path.Combine(dbPath, "NatalData"), System.IO.Path.Combine(memoryPath, "NatalData"), true);
+                }
+                catch (Exception ex)
+                {
+                    Toast.MakeText(this, ex.Message, ToastLength.Short).Show();
+                }
+                finally
+                {
+                    StaticAstroData.Gdc.InitNatal();
+                    StaticAstroData.Ndc.InitNatal();
+                }
             };
 
             var btnImportBase = FindViewById<Button>(Resource.Id.buttonImportBase);
