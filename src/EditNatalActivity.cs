@@ -314,7 +314,7 @@ namespace AstrologicalChartsPro
             {
                 // The file name comes from the picked item's URI, so choosing the same image again
                 // reuses the stored copy instead of writing it again.
-                var fileName = data.Data.LastPathSegment.Replace(':', '_') + ".png";
+                var fileName = data.Data.LastPathSegment.Replace(':', '_').Replace('/', '_').Replace('\\', '_') + ".png";
 
                 var file = new Java.IO.File(System.IO.Path.Combine(NatalAdapter.PhotoFolder, fileName));
                 
