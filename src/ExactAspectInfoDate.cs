@@ -83,7 +83,7 @@ namespace AstrologicalChartsPro
 
 			AspectInst = asp;
 			inst1 = transit;
-			// inst2 stays null for house rows, so Title cannot be built for them while PlanetRes2
+			// inst2 stays null for house rows, so Title uses the house name while PlanetRes2
 			// returns 0.
 			NatalValue = valueNatal;
 
@@ -127,7 +127,7 @@ namespace AstrologicalChartsPro
 							Android.App.Application.Context.GetString(Resource.String.workToValue),
 							inst1.SkyInstanceName, 
 							Android.App.Application.Context.GetString(Resource.String.natalTo),
-							inst2.SkyInstanceName);
+							inst2 != null ? inst2.SkyInstanceName : HouseNumber2);
 					}
 					else
 					{
