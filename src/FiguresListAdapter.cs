@@ -54,10 +54,9 @@ namespace AstrologicalChartsPro
         }
         public override View GetView(int position, View convertView, ViewGroup parent)
         {     
-            // Cached views are reused as they are. This assumes rows are requested in order and
-            // the list is not changed after the first layout; a later change to lines would show
-            // stale rows.
-            if (views.Count > position) return views[position];
+            // Cached views are reused as they are. This assumes the list is not changed after
+            // the first layout; a later change to lines would show stale rows.
+            if (views.Count > position && views[position] != null) return views[position];
 
             var line = lines[position];
             var view = act.LayoutInflater.Inflate(Resource.Layout.FigureTable, null) as View;
@@ -152,7 +151,8 @@ namespace AstrologicalChartsPro
                     }
                 };
             }
-            views.Add(view);
+            while (views.Count <= position) views.Add(null);
+            views[position] = view;
             return view;
         }
     }
