@@ -18,15 +18,14 @@ namespace AstrologicalChartsPro
             var x4 = (ramc + 90) * nepi;
             var x5 = (ramc + 120) * nepi;
             var x6 = (ramc + 150) * nepi;
-            // Math.Atan returns values only within plus or minus 90 degrees, so these cusps can
-            // sit 180 away from their true place; the Houses constructor only wraps them into [0,
-            // 360).
-            var h2 = pi * Math.Atan(Math.Tan(x1) / cose);
-            var h3 = pi * Math.Atan(Math.Tan(x2) / cose);
-            var h4 = pi * Math.Atan(Math.Tan(x3) / cose);
-            var h8 = pi * Math.Atan(Math.Tan(x4) / cose);
-            var h11 = pi * Math.Atan(Math.Tan(x5) / cose);
-            var h12 = pi * Math.Atan(Math.Tan(x6) / cose);
+            // Math.Atan2 keeps each cusp in the same quadrant as its angle; the Houses constructor
+            // only wraps them into [0, 360).
+            var h2 = pi * Math.Atan2(Math.Sin(x1), Math.Cos(x1) * cose);
+            var h3 = pi * Math.Atan2(Math.Sin(x2), Math.Cos(x2) * cose);
+            var h4 = pi * Math.Atan2(Math.Sin(x3), Math.Cos(x3) * cose);
+            var h8 = pi * Math.Atan2(Math.Sin(x4), Math.Cos(x4) * cose);
+            var h11 = pi * Math.Atan2(Math.Sin(x5), Math.Cos(x5) * cose);
+            var h12 = pi * Math.Atan2(Math.Sin(x6), Math.Cos(x6) * cose);
             var vertex = GetVertex(ramc);
             if ((ramc > 90) && (ramc <= 270))
             {
