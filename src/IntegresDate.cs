@@ -71,7 +71,7 @@ namespace AstrologicalChartsPro
 				{
 					if (zodiac == null)
 					{
-						title = instance.SkyInstanceName + Zodiac.Inv + _hs.HomeNamePadeg;
+						title = instance.SkyInstanceName + (_hs == null ? string.Empty : Zodiac.Inv + _hs.HomeNamePadeg);
 					}
 					else
 					{
