@@ -179,6 +179,8 @@ namespace AstrologicalChartsPro
 		/// </summary>
 		public void DeleteNatal()
 		{
+			if (NatalObject == null)
+				return;
 			StaticAstroData.Ndc.DeleteNatal(NatalObject);
 			LoadNatals();
 

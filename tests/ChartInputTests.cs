@@ -219,6 +219,9 @@ namespace AstrologicalChartsPro.Tests
                 Assert.Contains("btnCatalog Button \"Friends\"", found);
                 Assert.Matches("\\[x\\].*\"Melania Trump\"", found);
                 Assert.Contains("\"Family\"", app.Run("tap btnCatalog", "screen"));
+                // Delete in a catalog without charts deletes nothing.
+                app.Run("tap btnAdd", "type editTextValue Empty", "tap btnSave", "button positive");
+                Assert.Contains("lvNatals ListView 0 rows", app.Run("menu itemDeleteNatal", "button positive", "screen"));
             }
         }
 
