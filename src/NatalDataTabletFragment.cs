@@ -408,6 +408,8 @@ namespace AstrologicalChartsPro
 
 		public void DeleteNatal()
 		{
+			if (NatalObject == null)
+				return;
 			StaticAstroData.Ndc.DeleteNatal(NatalObject);
 			LoadNatals();
 			// If the deleted record was stored for a slot, slot 1 falls back to the first and slot
