@@ -77,7 +77,7 @@ namespace AstrologicalChartsPro
 
         public override View GetView(int position, View convertView, ViewGroup parent)
         {
-            var kvPair = listSource[position];
+            var kvPair = new KeyValuePair<int, int>(listSource[position].Key, Aspect.CompairDict[listSource[position].Key]);
             View view = act.LayoutInflater.Inflate(Resource.Layout.DgAspBtCell, null);
             var tv = view.FindViewById<TextView>(Resource.Id.textView1);
             tv.Text = act.GetString(keyTitles[position]);

@@ -114,7 +114,8 @@ namespace AstrologicalChartsPro.Tests
                 Assert.Contains("image Moon | image Mars", MarsAspects(app));
                 // Row 3 is the pair of group 1 with the ungrouped planets: the narrower orb, then the mean.
                 Setting(app, "ARulerSetting");
-                app.Run("tab 1", "check radioButton1@3", "back");
+                Assert.Contains("radioButton1 [x]", Rows(app.Run("tab 1", "check radioButton1@3", "screen"), "lvMain")[3]);
+                app.Run("back");
                 Assert.DoesNotContain("image Moon | image Mars", MarsAspects(app));
                 Setting(app, "ARulerSetting");
                 app.Run("tab 1", "check radioButton3@3", "back");
