@@ -278,6 +278,7 @@ namespace AstrologicalChartsPro
 			btnCalcZod.Enabled = btnCalcHouse.Enabled = true;
 
 			lv.Adapter = adapter = new IntegresDateAdapter (this, result);
+			position = -1;
 
 			dialog.Cancel ();
 			dialog.Dismiss ();

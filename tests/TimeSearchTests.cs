@@ -211,6 +211,8 @@ namespace AstrologicalChartsPro.Tests
                 Assert.Matches("toast: [0-9/]+ [0-9:]+ < [0-9/]+ [0-9:]+", app.Run("pick ListView 0", "menu 1"));
                 app.Run("back", "tap btnMenu", "menu ASignChanges", "tap calcZodButton");
                 Assert.Contains("toast: Select an item", app.Run("menu 2"));
+                // A new calculation drops the row selected in the old list.
+                Assert.Contains("toast: Select an item", app.Run("pick signChangesGrid 0", "tap calcZodButton", "menu 2"));
                 Assert.Contains("no alarms", app.Run("alarms"));
             }
         }
