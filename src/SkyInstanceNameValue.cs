@@ -102,7 +102,10 @@ namespace AstrologicalChartsPro
                     if (planetId < 0)
                     {
                         planet = Planet.Sun;
-                        degree = (this.IsSecond ? StaticAstroData.Eph2 : StaticAstroData.Eph).Sun;
+                        var ephSun = this.IsSecond ? StaticAstroData.Eph2 : StaticAstroData.Eph;
+                        if (ephSun == null)
+                            return ZodiacList.Empty;
+                        degree = ephSun.Sun;
                     }
                     else
                     {
