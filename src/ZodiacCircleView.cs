@@ -848,8 +848,8 @@ namespace AstrologicalChartsPro
             float x33 = (float)(centerX + zm * r5 * Math.Cos(a31));
             float y32 = (float)(centerY + zm * r5 * Math.Sin(a3));
             float y33 = (float)(centerY + zm * r5 * Math.Sin(a31));
-            canvas.DrawLine(x22, y22, x32, y32, hp);
-            canvas.DrawLine(x22, y22, x33, y33, hp);
+            canvas.DrawLine(x2, y2, x32, y32, hp);
+            canvas.DrawLine(x2, y2, x33, y33, hp);
         }
 
         protected void DrawHouseMc(double angle, float thickness, Canvas canvas, Paint hp)
