@@ -64,9 +64,9 @@ namespace AstrologicalChartsPro
             if (resultCode == Result.Ok)
             {
                 // The photo file name comes from the picked content URI's last segment, with ':'
-                // swapped for '_', so picking the same image again maps to the same file and
-                // reuses it.
-                string fileName = data.Data.LastPathSegment.Replace(':', '_') + ".png";
+                // and path separators swapped for '_', so picking the same image again maps to the
+                // same file and reuses it.
+                string fileName = data.Data.LastPathSegment.Replace(':', '_').Replace('/', '_').Replace('\\', '_') + ".png";
 
                 var f = new File(Path.Combine(NatalAdapter.PhotoFolder, fileName));
                 
