@@ -46,9 +46,8 @@ namespace AstrologicalChartsPro
 
 		public override View GetView(int position, View convertView, ViewGroup parent)
 		{
-			// Views are built once per position and cached in order; convertView is ignored, so
-			// the cache only works because positions are requested from 0 upward.
-			if (position < listView.Count) 
+			// Views are built once per position and cached at it; convertView is ignored.
+			if (position < listView.Count && listView[position] != null) 
 			{
 				return listView[position];
 			}
@@ -63,7 +62,9 @@ namespace AstrologicalChartsPro
 			{
 				view.FindViewById<ImageView>(Resource.Id.image).Visibility = ViewStates.Gone;
 			}
-			listView.Add(view);
+			while (listView.Count <= position)
+				listView.Add(null);
+			listView[position] = view;
 			return view;
 		}
 

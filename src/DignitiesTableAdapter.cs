@@ -81,8 +81,7 @@ namespace AstrologicalChartsPro
 		public override Android.Views.View GetView (int position, Android.Views.View convertView, ViewGroup parent)
 		{
 			// Each built row is cached by position and never rebuilt, and convertView is ignored.
-			// This relies on positions being requested in order starting at 0.
-			if (position < views.Count)
+			if (position < views.Count && views [position] != null)
 				return views [position];
 
 			var row = list [position];
@@ -122,8 +121,9 @@ namespace AstrologicalChartsPro
 			if (row.IdPaden > 0)
 				view.FindViewById<ImageView> (Resource.Id.fall).SetImageResource (row.IdPaden);
 
-			// Appending at the end matches the position only because positions arrive in sequence.
-			views.Add (view);
+			while (views.Count <= position)
+				views.Add (null);
+			views [position] = view;
 			return view;
 		}
 	}

@@ -50,8 +50,8 @@ namespace AstrologicalChartsPro
 
 		public override Android.Views.View GetView (int position, Android.Views.View convertView, ViewGroup parent)
 		{
-			// Views are cached by position in order, as in the other adapters here.
-			if (position < views.Count)
+			// Views are cached by position, as in the other adapters here.
+			if (position < views.Count && views [position] != null)
 				return views [position];
 
 			var item = items [position];
@@ -105,7 +105,9 @@ namespace AstrologicalChartsPro
 				else
 					text.Text = act.GetString (Resource.String.pastEvents);
 			}
-			views.Add (view);
+			while (views.Count <= position)
+				views.Add (null);
+			views [position] = view;
 			return view;
 		}
 	}

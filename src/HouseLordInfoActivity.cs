@@ -189,9 +189,7 @@ namespace AstrologicalChartsPro
 
         public override View GetView(int position, View convertView, ViewGroup parent)
         {
-            // The cache is filled by appending, which assumes views are first requested in
-            // ascending position order. Otherwise views[position] would hold a different row.
-            if (views.Count > position)
+            if (views.Count > position && views[position] != null)
             {
                 return views[position];
             }
@@ -227,7 +225,9 @@ namespace AstrologicalChartsPro
                     .SetImageResource(item.PlanetResId);
             }
 
-            views.Add(view);
+            while (views.Count <= position)
+                views.Add(null);
+            views[position] = view;
 
             return view;
         }

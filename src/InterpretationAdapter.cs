@@ -18,8 +18,8 @@ namespace AstrologicalChartsPro
         private Color backgoundColor;
         private Color selectedColor;
         /// <summary>
-        /// Views are appended and never recycled, so views[i] matches position i only if each
-        /// position is first requested in increasing order.
+        /// Views are stored at their position and never recycled, so views[i] is the row at
+        /// position i, or null while that row has not been built.
         /// </summary>
         private List<View> views = new List<View>();
 
@@ -60,7 +60,7 @@ namespace AstrologicalChartsPro
             // Reset every created row first, so only one row is highlighted.
             foreach (var view in views)
             {
-                view.SetBackgroundColor(backgoundColor);
+                view?.SetBackgroundColor(backgoundColor);
             }
             // Throws if the row at position has not been created yet.
             views[position].SetBackgroundColor(selectedColor);
@@ -70,7 +70,7 @@ namespace AstrologicalChartsPro
         {
             // The cached row is returned and convertView is ignored, so a highlight stays on its
             // own row.
-            if (views.Count > position)
+            if (views.Count > position && views[position] != null)
             {
                 return views[position];
             }
@@ -111,7 +111,9 @@ namespace AstrologicalChartsPro
             }
 
             tvDescr.Text = line.Description;
-            views.Add(view);
+            while (views.Count <= position)
+                views.Add(null);
+            views[position] = view;
             return view;
         }
     }

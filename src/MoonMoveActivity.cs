@@ -403,7 +403,7 @@ namespace AstrologicalChartsPro
 			{
 				view = GetNextView();
 			}
-			else if (position < views.Count) { view = views[position]; }
+			else if (position < views.Count && views[position] != null) { view = views[position]; }
 			else
 			{
 				MoonCicleDate mcd = dates[position];
@@ -420,7 +420,9 @@ namespace AstrologicalChartsPro
 				view.FindViewById<TextView>(Resource.Id.txt_col_02).Text = mcd.DateShow;
 				view.FindViewById<TextView>(Resource.Id.txt_col_03).Text = mcd.GmtValueShow;
 
-				views.Add(view);
+				while (views.Count <= position)
+					views.Add(null);
+				views[position] = view;
 			}
 			
 
@@ -483,7 +485,7 @@ namespace AstrologicalChartsPro
 			{
 				view = GetNextView();
 			}
-			else if (position < views.Count) { view = views[position]; }
+			else if (position < views.Count && views[position] != null) { view = views[position]; }
 			else
 			{
 				MoonCicleDate mcd = dates[position];
@@ -499,7 +501,9 @@ namespace AstrologicalChartsPro
 				view.FindViewById<TextView>(Resource.Id.txt_col_02).Text = mcd.DateShow;
 				view.FindViewById<TextView>(Resource.Id.txt_col_03).Text = mcd.GmtValueShow;
 
-				views.Add(view);
+				while (views.Count <= position)
+					views.Add(null);
+				views[position] = view;
 			}
 
 			return view;
@@ -561,7 +565,7 @@ namespace AstrologicalChartsPro
 			{
 				view = GetNextView();
 			}
-			else if (position < views.Count) { view = views[position]; }
+			else if (position < views.Count && views[position] != null) { view = views[position]; }
 			else
 			{
 				MoonCicleDate mcd = dates[position];
@@ -580,7 +584,9 @@ namespace AstrologicalChartsPro
 				view.FindViewById<TextView>(Resource.Id.txt_col_02).Text = mcd.DateShow;
 				view.FindViewById<TextView>(Resource.Id.txt_col_03).Text = mcd.GmtValueShow;
 
-				views.Add(view);
+				while (views.Count <= position)
+					views.Add(null);
+				views[position] = view;
 			}
 
 			return view;

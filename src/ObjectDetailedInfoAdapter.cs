@@ -103,9 +103,8 @@ namespace AstrologicalChartsPro
 
 		public override View GetView(int position, View convertView, ViewGroup parent)
 		{
-			// Views are returned from the cache by position, so rows must first be requested in
-			// ascending order for indexes to line up with objects.
-			if (views.Count > position) {
+			// Views are returned from the cache by position.
+			if (views.Count > position && views [position] != null) {
 				return views [position];
 			}
 			ObjectDetailedInfo o = objects[position];
@@ -129,7 +128,9 @@ namespace AstrologicalChartsPro
 				t2.SetTextColor (Color.Blue);
 				t3.SetTextColor (Color.Blue);
 			}
-			views.Add (view);
+			while (views.Count <= position)
+				views.Add (null);
+			views [position] = view;
 			return view;
 		}
 	}

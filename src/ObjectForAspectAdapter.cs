@@ -59,7 +59,7 @@ namespace AstrologicalChartsPro
 
 		public override View GetView(int position, View convertView, ViewGroup parent)
 		{
-			if (position < listView.Count)
+			if (position < listView.Count && listView[position] != null)
 			{
 				return listView[position];
 			}
@@ -76,7 +76,9 @@ namespace AstrologicalChartsPro
 				view = act.LayoutInflater.Inflate(Android.Resource.Layout.SimpleListItem1, null);
 				view.FindViewById<TextView>(Android.Resource.Id.Text1).Text = names[position].Title;
 			}
-			listView.Add(view);
+			while (listView.Count <= position)
+				listView.Add(null);
+			listView[position] = view;
 			return view;
 		}
 

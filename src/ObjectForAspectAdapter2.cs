@@ -60,7 +60,7 @@ namespace AstrologicalChartsPro
 
 		public override View GetView(int position, View convertView, ViewGroup parent)
 		{
-			if (position < listView.Count) 
+			if (position < listView.Count && listView[position] != null) 
 			{
 				return listView[position];
 			}
@@ -77,7 +77,9 @@ namespace AstrologicalChartsPro
 			{
 				image.SetImageResource(sky.GetResourceId());
 			}
-			listView.Add(view);
+			while (listView.Count <= position)
+				listView.Add(null);
+			listView[position] = view;
 			return view;
 		}
 

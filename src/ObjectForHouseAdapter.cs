@@ -55,7 +55,7 @@ namespace AstrologicalChartsPro
 
 		public override View GetView(int position, View convertView, ViewGroup parent)
 		{
-			if (position < listView.Count) return listView[position];
+			if (position < listView.Count && listView[position] != null) return listView[position];
 			View view;
 			if (position < count1)
 			{
@@ -89,7 +89,9 @@ namespace AstrologicalChartsPro
 				view = act.LayoutInflater.Inflate(Android.Resource.Layout.SimpleListItem1, null);
 				view.FindViewById<TextView>(Android.Resource.Id.Text1).Text = string.Format(rulerFormat, position - count1 + 1);
 			}
-			listView.Add(view);
+			while (listView.Count <= position)
+				listView.Add(null);
+			listView[position] = view;
 			return view;
 		}
 		public void SetSelection(int position)

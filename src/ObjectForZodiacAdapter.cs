@@ -45,9 +45,8 @@ namespace AstrologicalChartsPro
 
 		public override View GetView(int position, View convertView, ViewGroup parent)
 		{
-			// Each view is built once and cached by position. This relies on positions being
-			// requested in ascending order the first time.
-			if (position < listView.Count)
+			// Each view is built once and cached by position.
+			if (position < listView.Count && listView[position] != null)
 			{
 				return listView[position];
 			}
@@ -64,7 +63,9 @@ namespace AstrologicalChartsPro
 				view = act.LayoutInflater.Inflate(Android.Resource.Layout.SimpleListItem1, null);
 				view.FindViewById<TextView>(Android.Resource.Id.Text1).Text = names[position].Title;
 			}
-			listView.Add(view);
+			while (listView.Count <= position)
+				listView.Add(null);
+			listView[position] = view;
 			return view;
 		}
 		public void SetSelection(int position)

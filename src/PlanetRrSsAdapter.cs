@@ -31,7 +31,7 @@ namespace AstrologicalChartsPro
 
 		public override View GetView(int position, View convertView, ViewGroup parent)
 		{
-			if (position < listView.Count)
+			if (position < listView.Count && listView[position] != null)
 			{
 				return listView[position];
 			}
@@ -39,7 +39,9 @@ namespace AstrologicalChartsPro
 			View view = act.LayoutInflater.Inflate(Resource.Layout.list_item, null);
 			view.FindViewById<TextView>(Resource.Id.tvTitle).Text = o.SkyInstanceName;
 			view.FindViewById<ImageView>(Resource.Id.imageView).SetImageResource(o.GetResourceId());
-			listView.Add(view);
+			while (listView.Count <= position)
+				listView.Add(null);
+			listView[position] = view;
 			return view;
 		}
 

@@ -113,7 +113,7 @@ namespace AstrologicalChartsPro
 
 		public override View GetView(int position, View convertView, ViewGroup parent)
 		{
-			if (position < listView.Count) 
+			if (position < listView.Count && listView[position] != null) 
 			{
 				return listView[position];
 			}
@@ -125,14 +125,18 @@ namespace AstrologicalChartsPro
 				var view = act.LayoutInflater.Inflate(Resource.Layout.layout_image_text_buttton, null);
 				view.FindViewById<TextView>(Resource.Id.text1).Text = sky.SkyInstanceName;
 				view.FindViewById<ImageView>(Resource.Id.image).SetImageResource(sky.GetResourceId());
-				listView.Add(view);
+				while (listView.Count <= position)
+					listView.Add(null);
+				listView[position] = view;
 				return view;
 			}
 			else
 			{
 				var th = act.LayoutInflater.Inflate(Android.Resource.Layout.SimpleListItem1, null);
 				th.FindViewById<TextView>(Android.Resource.Id.Text1).Text = names[position].Title;
-				listView.Add(th);
+				while (listView.Count <= position)
+					listView.Add(null);
+				listView[position] = th;
 				return th;
 			}
 		}

@@ -31,7 +31,7 @@ namespace AstrologicalChartsPro
 
 		public override View GetView(int position, View convertView, ViewGroup parent)
 		{
-			if (position < listView.Count)
+			if (position < listView.Count && listView[position] != null)
 			{
 				return listView[position];
 			}
@@ -41,7 +41,9 @@ namespace AstrologicalChartsPro
 			// the same form.
 			view.FindViewById<TextView>(Resource.Id.tvTitle).Text = Zodiac.Inv + z.NameShow;
 			view.FindViewById<ImageView>(Resource.Id.imageView).SetImageResource(z.ResourceId);
-			listView.Add(view);
+			while (listView.Count <= position)
+				listView.Add(null);
+			listView[position] = view;
 			return view;
 		}
 		public void SetSelection(int position)
