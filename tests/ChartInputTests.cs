@@ -7,7 +7,7 @@ using static AstrologicalChartsPro.Tests.Shown;
 namespace AstrologicalChartsPro.Tests
 {
     /// <summary>
-    /// Issue 8: the current moment and place, cities and user places, saved charts, birth data, chart types and
+    /// The current moment and place, cities and user places, saved charts, birth data, chart types and
     /// backup, each run on the device from the app's start. Expected positions come from the Swiss Ephemeris,
     /// offsets from the IANA zones.
     /// </summary>

@@ -7,7 +7,7 @@ using static AstrologicalChartsPro.Tests.Shown;
 namespace AstrologicalChartsPro.Tests
 {
     /// <summary>
-    /// Issue 9: information tabs, interpretations, own notes, aspect figures, dispositor chains and exact aspects,
+    /// Information tabs, interpretations, own notes, aspect figures, dispositor chains and exact aspects,
     /// each run on the device from the app's start. Most use the first sample chart (Natal 1: 1946-06-14 10:54
     /// GMT-4, New York, 14:54 UT), whose Swiss Ephemeris values are Sun 82°55'42" (Gemini, house X), Moon 261°13'
     /// (Sagittarius, house IV), Placidus Ascendant 149°48' and Vertex 292°41', local sidereal time 03:27:10.

@@ -6,7 +6,7 @@ using static AstrologicalChartsPro.Tests.Shown;
 
 namespace AstrologicalChartsPro.Tests
 {
-    /// <summary>Issue 7: the main chart screen on a phone, in fablet mode and on a tablet.</summary>
+    /// <summary>The main chart screen on a phone, in fablet mode and on a tablet.</summary>
     public class MainScreenTests
     {
         /// <summary>The quoted text of a view, e.g. of "tvGeo1 TextView \"Local ...\"".</summary>

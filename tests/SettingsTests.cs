@@ -7,7 +7,7 @@ using static AstrologicalChartsPro.Tests.Shown;
 namespace AstrologicalChartsPro.Tests
 {
     /// <summary>
-    /// The settings screens of the popup beside the chart (issue 12) and About, run on the device from the app's
+    /// The settings screens of the popup beside the chart and About, run on the device from the app's
     /// start. The chart is the stored natal of Donald Trump (1946-06-14 10:54 GMT-4, New York).
     /// </summary>
     public class SettingsTests

@@ -9,7 +9,7 @@ using static AstrologicalChartsPro.Tests.Shown;
 namespace AstrologicalChartsPro.Tests
 {
     /// <summary>
-    /// Fixed stars, astronomical data, element and quality balance, midpoints (issue 11), run on the
+    /// Fixed stars, astronomical data, element and quality balance, midpoints, run on the
     /// device from the app's start on the first sample chart (1946-06-14 10:54 GMT-4, New York).
     /// </summary>
     public class StarsAndDataTests
