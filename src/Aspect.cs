@@ -1555,8 +1555,8 @@ namespace AstrologicalChartsPro
 				else
 					end = aspInfo.ValueInstance2 - asc;
 			}
-				// zm scales both the angle and the radius, so positions and line length change
-				// with the chart zoom.
+				// zm is the wheel's direction (1 clockwise, -1 counter-clockwise). It turns both the
+				// angle and the radius, as for the planets in ZodiacCircleView.
 				double grad1 = start * toPi * ZodiacCircleView.zm;
 				double grad2 = end * toPi * ZodiacCircleView.zm;
 

@@ -87,7 +87,7 @@ namespace AstrologicalChartsPro
         public override AspectDelta IsAspectingExactly(double angle11, double angle12, double angle21, double angle22)
         {
             // Both bodies are measured as offsets from Angle at two moments: the first index names
-            // the body and the second names the moment.
+            // the moment and the second names the body, as in Aspect.IsAspectingExactly.
             double a1 = angle11 - Angle;
             double b1 = angle12 - Angle;
 

@@ -66,8 +66,8 @@ namespace AstrologicalChartsPro
                 {
                     CreateTab(new ObjectsInfoFragment2(), GetString(Resource.String.act_info) + " 2", Resource.Drawable.tab_main_house5_2);
                 }
-                // The phone layout reports 6 tabs, but the actual count varies with IsDualChart14
-                // and the optional last tab. tabNumber is only checked against this figure.
+                // The phone layout always has 6 tabs: the second info tab comes second with
+                // IsDualChart14 and last otherwise.
                 tabsCount = 6;
                 CreateTab(new DignitiesTableFragment(this, false), GetString(Resource.String.tethra_tab), tagColorInfoZod);
 				
