@@ -60,7 +60,7 @@ namespace AstrologicalChartsPro
 
             // From API 23, storage access must also be granted at run time. The request does not
             // block, so the buttons can still be used before the user answers.
-            if (((int)(Build.VERSION.SdkInt) > 22))
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.M)
             {
                 if (ContextCompat.CheckSelfPermission(this, Manifest.Permission.WriteExternalStorage) == (int)Android.Content.PM.Permission.Denied)
                 {
