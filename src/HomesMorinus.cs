@@ -18,12 +18,12 @@ namespace AstrologicalChartsPro
             var x4 = (ramc + 90) * nepi;
             var x5 = (ramc + 120) * nepi;
             var x6 = (ramc + 150) * nepi;
-            var h2 = pi * Math.Atan(Math.Tan(x1) * cose) + (Math.Cos(x1) < 0 ? 180 : 0);
-            var h3 = pi * Math.Atan(Math.Tan(x2) * cose) + (Math.Cos(x2) < 0 ? 180 : 0);
-            var h4 = pi * Math.Atan(Math.Tan(x3) * cose) + (Math.Cos(x3) < 0 ? 180 : 0);
-            var h8 = pi * Math.Atan(Math.Tan(x4) * cose) + (Math.Cos(x4) < 0 ? 180 : 0);
-            var h11 = pi * Math.Atan(Math.Tan(x5) * cose) + (Math.Cos(x5) < 0 ? 180 : 0);
-            var h12 = pi * Math.Atan(Math.Tan(x6) * cose) + (Math.Cos(x6) < 0 ? 180 : 0);
+            var h2 = pi * Math.Atan2(Math.Sin(x1) * cose, Math.Cos(x1));
+            var h3 = pi * Math.Atan2(Math.Sin(x2) * cose, Math.Cos(x2));
+            var h4 = pi * Math.Atan2(Math.Sin(x3) * cose, Math.Cos(x3));
+            var h8 = pi * Math.Atan2(Math.Sin(x4) * cose, Math.Cos(x4));
+            var h11 = pi * Math.Atan2(Math.Sin(x5) * cose, Math.Cos(x5));
+            var h12 = pi * Math.Atan2(Math.Sin(x6) * cose, Math.Cos(x6));
             var vertex = GetVertex(ramc);
             if ((ramc > 90) && (ramc <= 270))
             {
