@@ -240,11 +240,11 @@ namespace AstrologicalChartsPro
         public static Planet GetPlanet(Zodiac zod, EphemeridesMidle eph)
         {
             Trip trip = trips[zod.Zodiak];
-            // With the second terms variant, Scorpio and Pisces always get Mars regardless of day
+            // With the second terms variant, the water signs always get Mars regardless of day
             // or night birth.
             if (Term.TermNumber == 1)
             {
-                if (zod.Zodiak == Zod.Sco || zod.Zodiak == Zod.Psc)
+                if (zod.Zodiak == Zod.Cnc || zod.Zodiak == Zod.Sco || zod.Zodiak == Zod.Psc)
                 {
                     return Planet.Mars;
                 }

@@ -41,7 +41,7 @@ namespace AstrologicalChartsPro.Tests
                 double sunTropical = Body(screen, "Sun");
                 Assert.NotEqual(Cusp(screen, "I") % 30, Cusp(screen, "II") % 30, 2);
                 Setting(app, "NatalSetting");
-                app.Run("pick spinnerHouse 3", "pick spinnerZod 1", "back");
+                app.Run("pick spinnerHouse 3", "pick spinnerZod 1", "pick spinnerTerms 1", "back");
                 using (var next = Natal(dataDir: app.DataDir))
                 {
                     string screen2 = next.Screen();
@@ -55,6 +55,9 @@ namespace AstrologicalChartsPro.Tests
                     string settings = Setting(next, "NatalSetting");
                     Assert.Contains("spinnerHouse Spinner selected 3", settings);
                     Assert.Contains("spinnerZod Spinner selected 1", settings);
+                    // The second terms variant gives the water signs Mars by day too: Venus, Saturn and Pluto stand in Cancer.
+                    var trips = Regex.Matches(next.Run("back", "tap ibAbout", "tab 1", "screen"), "image (\\w+) \\| \"[^\"]+\" \\| image cncSym");
+                    Assert.Equal(new[] { "Mars", "Mars", "Mars" }, trips.Select(m => m.Groups[1].Value));
                 }
             }
         }
