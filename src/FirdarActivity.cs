@@ -311,7 +311,7 @@ namespace AstrologicalChartsPro
 				// Degrees of the Ascendant past its sign start as a fraction of 30, e.g. 15° gives
 				// 0.5, scaling the first period's span into a shift.
 				var length = (hb.HousesGroup.Asc - zod.Angle) / 30;
-				var length2 = (items[1].DateStart - items[0].DateStart).TotalDays * length;
+				var length2 = (listTemp[1].DateStart - listTemp[0].DateStart).TotalDays * length;
 				// The first item is not shifted; every later start date moves by the same number
 				// of days.
 				for (int i = 1; i < items.Count; i++)

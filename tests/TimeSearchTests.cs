@@ -171,13 +171,18 @@ namespace AstrologicalChartsPro.Tests
                     Assert.Equal(51, Count(screen, "ListView"));
                     Assert.Single(Regex.Matches(screen, "\"North Node\""));
                 }
-                // Chaldean periods from the Ascendant's ruler, Mercury; at night the nodes follow Mercury, then the order
-                // goes on from Mercury: the Moon, then Saturn, each main period with six sub-periods.
+                // Chaldean periods from the Ascendant's ruler, Mercury (row 0, its first sub-period the Moon); at night the
+                // nodes follow Mercury, then the order goes on from Mercury: the Moon, then Saturn, each main period with
+                // six sub-periods.
                 var xald = Rows(app.Screen(), "ListView");
                 int south = xald.FindIndex(r => r.Contains("\"South Node\""));
-                Assert.Contains("\"Mercury\"", xald[south - 8]);
+                Assert.StartsWith("1: \"Moon\"", xald[south - 7]);
                 Assert.Contains("\"Moon\"", xald[south + 1]);
                 Assert.Contains("\"Saturn\"", xald[south + 8]);
+                // Virgo 14°11' rises: that share of 30° of Mercury's 13 years had passed at the birth, so every later
+                // period starts 6.15 years earlier and the list opens at the sub-period in force, Jupiter's.
+                Assert.Equal(new DateTime(2007, 10, 19), Date(xald[south - 1]).Date);
+                Assert.StartsWith("3: bg #FFD3D3D3 | \"Jupiter\"", xald[south - 5]);
             }
         }
 
